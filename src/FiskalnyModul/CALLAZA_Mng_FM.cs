@@ -31,6 +31,8 @@ namespace CALLAZA.FiskalnyModul
 		private static bool tlacFreeText = false;
 		private static bool suplikPredDokladom = false;
 		private static bool bezRezaca = false;
+		private static bool tlacLogo = false;
+		private static bool isInOutDat = false;
 		private static int iZhv = 2;
 		private static string sDatUvedDoPrev = "";
 		private static bool isEP2016 = false; // na SK nepouzivame EET ale to default na EP 2016 / 2015
@@ -105,6 +107,12 @@ namespace CALLAZA.FiskalnyModul
 
 		public static bool BezRezaca
 		{ get { return  bezRezaca; } set { bezRezaca = value; } }
+
+		public static bool TlacLogo
+		{ get { return  tlacLogo; } set { tlacLogo = value; } }
+
+		public static bool IsInOutDat
+		{ get { return  isInOutDat; } set { isInOutDat = value; } }
 
 		public static int Zhv
 		{			

@@ -6,7 +6,6 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Timers;
-using CALLAZA.FiskalnyModul.SettingForm;
 
 namespace CALLAZA.FiskalnyModul.Easypos
 {
