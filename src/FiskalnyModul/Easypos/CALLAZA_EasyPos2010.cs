@@ -2445,7 +2445,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                 if (callaza_loc_iReg > 0)
                 {
                     // The flags are peeled off from the highest bit down. Bit 64 has no flag and
-                    // is left in the remainder. For example, 131077 gives UD, T1 and T3.
+                    // is taken off without one. For example, 131077 gives UD, T1 and T3.
                     if (callaza_loc_iReg - 131072 >= 0)
                     {
                         callaza_loc_htRet["UD"] = true;
@@ -2501,6 +2501,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                         callaza_loc_htRet["DL"] = true;
                         callaza_loc_iReg -= 128;
                     }
+                    if (callaza_loc_iReg - 64 >= 0) callaza_loc_iReg -= 64;
                     if (callaza_loc_iReg - 32 >= 0)
                     {
                         callaza_loc_htRet["HV"] = true;

@@ -356,15 +356,15 @@ namespace CALLAZA.FiskalnyModul.Easypos
             string param_KodovaniBlocku;
             param_KodovaniBlocku = CALLAZA_Mng_FM.KodovanieBlocku;
 
-            // The byte encoding follows KodovanieBlocku. CP852 encodes directly, NODIAC first
+            // The byte encoding follows KodovanieBlocku. enc_852 encodes directly, enc_NO first
             // replaces the listed accented characters with plain ones, and anything else uses the
             // system ANSI code page.
             switch (param_KodovaniBlocku)
             {
-                case "CP852":
+                case CALLAZA_Mng_FM.enc_852:
                     b = System.Text.Encoding.GetEncoding(852).GetBytes(sInputString);
                     break;
-                case "NODIAC":
+                case CALLAZA_Mng_FM.enc_NO:
                     string diakritika;
                     string bezdiakritiky;
                     diakritika = "ľščťžýáíéňäôúďĽŠČŤŽÝÁÍÉŇÄÔÚĎüÜâÂůŮćĆëËőŐîÎźŹĺĹśŚöÖóÓěĚăĂżŻńŃŕŔűŰřŘ";
@@ -3376,8 +3376,8 @@ namespace CALLAZA.FiskalnyModul.Easypos
 
         /// <summary>
         /// Splits a status register value into named flags from the highest bit down. Bit 64 has no
-        /// name and is never tested; a value that does not parse gives null, and 0 or less leaves
-        /// every flag false.
+        /// name and is taken off without one; a value that does not parse gives null, and 0 or less
+        /// leaves every flag false.
         /// </summary>
         public static Hashtable VratHodnotyZRegFM(string hodnotaregistra)
         {
@@ -3463,6 +3463,10 @@ namespace CALLAZA.FiskalnyModul.Easypos
                     {
                         vratHT["DL"] = true;
                         iHodnota = iHodnota - 128;
+                    }
+                    if ((iHodnota - 64) >= 0)
+                    {
+                        iHodnota = iHodnota - 64;
                     }
                     if ((iHodnota - 32) >= 0)
                     {
@@ -3947,7 +3951,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                     // The text is turned into bytes with the ANSI code page, converted to 852, and
                     // decoded again with 852. Characters missing from either code page can become
                     // substitutes.
-                    case "CP852":
+                    case CALLAZA_Mng_FM.enc_852:
 
                         callaza_a_encOutputEncoding = System.Text.Encoding.GetEncoding(852);
                         System.Text.Encoding callaza_loc_enc;
@@ -3963,7 +3967,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                         callaza_loc_sRetVal = new string(callaza_loc_spole);
                         break;
 
-                    case "NODIAC":
+                    case CALLAZA_Mng_FM.enc_NO:
 
                         callaza_a_encOutputEncoding = System.Text.Encoding.Default;
                         string callaza_loc_sDiakritika;
