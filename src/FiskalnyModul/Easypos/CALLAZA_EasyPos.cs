@@ -1142,7 +1142,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
 
                         escModSeq = ((char)27) + ";" + callaza_a_sDanoveHnutie;
 
-                        tmpCast = CALLAZA_m_VratRiadokPreFM(CALLAZA_Mng_FM.SadzbyDPH, dr, false, callaza_a_bJCD);
+                        tmpCast = CALLAZA_m_VratRiadokPreFM(CALLAZA_Mng_FM.SadzbyDPH, dr, true, callaza_a_bJCD);
                         escModSeq += tmpCast + '\r';
                         sRetVrtlCas += escModSeq;
                         nell += 1;
@@ -1207,7 +1207,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                         //Storno vklad nema priradeny kod fiskalizacie tj. doplnil som kod krokodil tj. retazec LL!
                         escModSeq = ((char)27) + ";" + callaza_a_sDanoveHnutie;
 
-                        tmpCast = CALLAZA_m_VratRiadokPreFM(CALLAZA_Mng_FM.SadzbyDPH, dr, false, callaza_a_bJCD);
+                        tmpCast = CALLAZA_m_VratRiadokPreFM(CALLAZA_Mng_FM.SadzbyDPH, dr, true, callaza_a_bJCD);
                         escModSeq += tmpCast + '\r';
                         sRetVrtlCas += escModSeq;
                         nell += 1;
@@ -1807,8 +1807,8 @@ namespace CALLAZA.FiskalnyModul.Easypos
                         break;
                 }
             }
-        // With callaza_a_bVystupDoSuboru false, as every caller passes, the line is always
-        // re-encoded for direct sending, even when it later goes only to a file.
+        // With callaza_a_bVystupDoSuboru false (the direct callers) the line is encoded for
+        // direct sending; the _TS callers pass true and leave the encoding to the file writer.
         tmpCast = this.PrekodujRetazec(tmpCast, CALLAZA_Mng_FM.KodovanieBlocku, callaza_a_bVystupDoSuboru);
         return tmpCast;
         }
