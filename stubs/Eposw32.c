@@ -72,11 +72,14 @@ static void tlac(const char *text)
 static int cislo(const char *pole, double *hodnota)
 {
     char tmp[64], *koniec;
+    double d;
     if (!*pole || strlen(pole) >= sizeof(tmp)) return 0;
     strcpy(tmp, pole);
     for (char *c = tmp; *c; c++) if (*c == ',') *c = '.';
-    *hodnota = strtod(tmp, &koniec);
-    return *koniec == '\0';
+    d = strtod(tmp, &koniec);
+    if (*koniec) return 0;
+    *hodnota = d;
+    return 1;
 }
 
 static double cisloPola(char **pole, int pocet, int i)

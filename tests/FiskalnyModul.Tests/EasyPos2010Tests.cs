@@ -1,0 +1,258 @@
+using System;
+using System.Collections;
+using System.Data;
+using System.IO;
+using CALLAZA.FiskalnyModul;
+using CALLAZA.FiskalnyModul.Easypos;
+using Xunit;
+
+namespace CALLAZA.FiskalnyModul.Tests
+{
+    public class EasyPos2010Tests
+    {
+        private readonly CALLAZA_EasyPos2010 fm = new CALLAZA_EasyPos2010();
+        private readonly string zaloha = Pokladna.Nastav();
+        private static readonly string[] platby = { "5.00", "0", "", "", "", "" };
+
+        public EasyPos2010Tests()
+        {
+            Hashtable sadzby = Pokladna.Kluce("10", "11", "12", "13");
+            fm.NacitajHodnotyZapisaneNaFM(ref sadzby);
+            CALLAZA_Mng_FM.SadzbyDPH = sadzby;
+        }
+
+        private static DataTable Paragon(params object[][] riadky)
+        {
+            DataTable dt = new DataTable();
+            foreach (string stlpec in new[] { "kodfm", "jc", "text", "ln", "pk", "sdph", "ft", "BeforeLineText", "LineText" }) dt.Columns.Add(stlpec);
+            foreach (object[] r in riadky) dt.Rows.Add(r);
+            return dt;
+        }
+
+        private static readonly DataTable dvePolozky = Paragon(
+            new object[] { "L", "1.50", "Rozok", "1", "2", "20", "", "", "" },
+            new object[] { "L", "2.00", "Vrecko", "2R1", "1", "0", "volny text", "\x1b;T;pred riadkom\r", "\x1b;T;za riadkom\r" });
+
+        private decimal Register(string kluc)
+        {
+            Hashtable ht = Pokladna.Kluce(kluc);
+            fm.NacitajHodnotyZapisaneNaFM(ref ht);
+            return decimal.Parse((string)ht[kluc]);
+        }
+
+        [Fact]
+        public void StartACitanieRegistrov()
+        {
+            Assert.Equal(0, fm.StartLibProcedure());
+            Hashtable ht = Pokladna.Kluce("10", "11");
+            fm.NacitajHodnotyZapisaneNaFM(ref ht);
+            Assert.Equal("20", ht["10"]);
+            Assert.Equal("10", ht["11"]);
+            fm.ExitLibProcedure();
+
+            using (Sluzba sluzba = new Sluzba())
+            {
+                ht = Pokladna.Kluce("10", "40");
+                fm.NacitajHodnotyZapisaneNaFM_TS(ref ht, sluzba.Priecinok, "IV", 100, 20);
+                Assert.Equal("20", ht["10"]);
+                Assert.Equal("0", ht["40"]);
+            }
+        }
+
+        [Fact]
+        public void SurovyPrikazAChybaTlaciarne()
+        {
+            fm.EasyPosWrites("\x1b;IV;11\r");
+            Assert.Equal("1000", fm.EasyPosReads());
+            Exception e = Assert.Throws<Exception>(() => fm.EasyPosWrites("\x1b;L;1;1;B\r"));
+            Assert.Equal("Vyskytla sa chyba - Nespravna postupnost prikazov", e.Message);
+        }
+
+        [Fact]
+        public void ParagonBezAJsEP2016()
+        {
+            CALLAZA_Mng_FM.TlacFreeText = true;
+            string log = Path.Combine(zaloha, "paragon.log");
+            decimal pred = Register("30");
+            int paska = Pokladna.Paska().Length;
+            Hashtable hodnoty = Pokladna.Kluce("30");
+            fm.TlacParagonFM(dvePolozky, "A", "TB", new ArrayList(), platby, "\x1b;T;Hlavicka\r", ref hodnoty, new Hashtable(), false, false, "\x1b;T;Dakujeme\r", log);
+
+            string tlac = Pokladna.Paska().Substring(paska);
+            Assert.Contains("L 1.50 Rozok 2 B = 3.00", tlac);
+            Assert.Contains("|pred riadkom", tlac);
+            Assert.Contains("|volny text", tlac);
+            Assert.Contains("|za riadkom", tlac);
+            Assert.True(tlac.IndexOf("SPOLU 5.00") < tlac.IndexOf("|Dakujeme"));
+            Assert.Equal(pred + 5.00m, Register("30"));
+            Assert.Contains("L;1.50;Rozok;2;B", File.ReadAllText(log));
+            Assert.Single(Directory.GetFiles(zaloha, "TB_*.zal"));
+
+            CALLAZA_Mng_FM.IsEP2016 = true;
+            fm.TlacParagonFM(dvePolozky, "A", "TB", new ArrayList(), platby, "", ref hodnoty, new Hashtable(), false, false, "", "");
+            Assert.Equal(pred + 10.00m, decimal.Parse((string)hodnoty["30"]));
+            Assert.Contains("Tovar/Sluzba", Pokladna.Paska().Substring(paska));
+        }
+
+        [Fact]
+        public void SkratenyParagonCezSluzbu()
+        {
+            using (Sluzba sluzba = new Sluzba())
+            {
+                Hashtable hodnoty = Pokladna.Kluce("30", "40");
+                DataTable skratka = Paragon(new object[] { "UF", "12.00", "Faktura 7", "1", "1", "0", "", "", "" });
+                fm.TlacParagonFM_TS(skratka, "A", sluzba.Priecinok, "TB", 100, 20, new ArrayList(), platby, "", ref hodnoty, new Hashtable(), false, true, "", "");
+                Assert.Equal("12.00", hodnoty["30"]);
+                Assert.Equal("1", hodnoty["40"]);
+
+                CALLAZA_Mng_FM.IsEP2016 = true;
+                fm.TlacParagonFM_TS(dvePolozky, "A", sluzba.Priecinok, "TB", 100, 20, new ArrayList(), platby, "", ref hodnoty, new Hashtable(), false, false, "", "");
+                Assert.Equal("17.00", hodnoty["30"]);
+                Assert.Contains("L 1.50 Rozok 2 B = 3.00", sluzba.Paska());
+            }
+        }
+
+        [Fact]
+        public void StornoParagonuNaObochCestach()
+        {
+            DataTable storno = Paragon(new object[] { "LL", "2.00", "Chlieb", "1", "-1", "20", "", "", "" });
+            decimal pred = Register("30");
+            Hashtable hodnoty = Pokladna.Kluce("30");
+            fm.StornoParagonuFM(storno, "A", "SB", new ArrayList(), new[] { "-2.00", "0", "", "", "", "" }, "", ref hodnoty, new Hashtable(), true, false, "");
+            Assert.Equal(pred - 2.00m, Register("30"));
+            Assert.Contains("L 2.00 Chlieb -1 D = -2.00", Pokladna.Paska());
+
+            using (Sluzba sluzba = new Sluzba())
+            {
+                fm.StornoParagonuFM_TS(storno, "A", sluzba.Priecinok, "SB", 100, 20, new ArrayList(), new[] { "-2.00", "0", "", "", "", "" }, "", ref hodnoty, new Hashtable(), true, false, "");
+                Assert.Equal("-2.00", hodnoty["30"]);
+            }
+        }
+
+        [Fact]
+        public void UzavierkaAKopiaUzavierky()
+        {
+            Hashtable pred = Pokladna.Kluce("30"), po = Pokladna.Kluce("30");
+            fm.TlacUzavierkaFM("DZ", "DZ", ref pred, ref po, "\x1b;U1\r");
+            Assert.Equal("0.00", po["30"]);
+            fm.KopiaDU("DU", "1");
+            Assert.Contains("=== KOPIA UZAVIERKY 1 ===", Pokladna.Paska());
+
+            using (Sluzba sluzba = new Sluzba())
+            {
+                Exception e = Assert.Throws<Exception>(() => fm.KopiaDU_TS("DU", "1", sluzba.Priecinok, 100, 20));
+                Assert.Equal("Nesprávna postupnosť príkazov (napr. najprv musí byť urobená uzávierka) (E1 : 2)", e.Message);
+                pred = Pokladna.Kluce("40");
+                po = Pokladna.Kluce("30");
+                fm.TlacUzavierkaFM_TS("DZ", "DZ", ref pred, ref po, "", sluzba.Priecinok, 100, 20);
+                Assert.Equal("0", pred["40"]);
+                Assert.Equal("0.00", po["30"]);
+                fm.KopiaDU_TS("DU", "1", sluzba.Priecinok, 100, 20);
+                Assert.Contains("=== KOPIA UZAVIERKY 1 ===", sluzba.Paska());
+            }
+        }
+
+        [Fact]
+        public void VkladVyberAKorekciaPlatidiel()
+        {
+            Hashtable pred = Pokladna.Kluce("29", "41"), po = Pokladna.Kluce("29", "41");
+            fm.VkladVyber("VV", ref pred, 20m, ref po, "", true, "");
+            Assert.Equal(decimal.Parse((string)pred["29"]) + 20m, decimal.Parse((string)po["29"]));
+            fm.KorekciaPlatidiel("KP", ref pred, new ArrayList { "3.00", "-3.00", "0", "0", "0", "0" }, ref po, "", false);
+            Assert.Equal(decimal.Parse((string)pred["41"]) + 3m, decimal.Parse((string)po["41"]));
+
+            using (Sluzba sluzba = new Sluzba())
+            {
+                pred = Pokladna.Kluce("41");
+                po = Pokladna.Kluce("29");
+                fm.VkladVyber_TS("VV", ref pred, 20m, ref po, "", true, "\x1b;T;Vklad\r", sluzba.Priecinok, 100, 20);
+                Assert.Equal("20.00", po["29"]);
+                pred = Pokladna.Kluce("29");
+                po = Pokladna.Kluce("42");
+                fm.KorekciaPlatidiel_TS("KP", ref pred, new ArrayList { "0", "4.00", "0", "0", "0", "0" }, ref po, "", true, sluzba.Priecinok, 100, 20);
+                Assert.Equal("4.00", po["42"]);
+            }
+        }
+
+        [Fact]
+        public void SuplikDisplejATextNaObochCestach()
+        {
+            int paska = Pokladna.Paska().Length;
+            fm.OtvorSuplik("MO");
+            fm.Display("DI", "Čaj", "1.20");
+            fm.TlacText("TX", new ArrayList { "Riadok textu", "%%%CUT" });
+            string tlac = Pokladna.Paska().Substring(paska);
+            Assert.Contains("[SUPLIK]", tlac);
+            Assert.Contains("DISPLAY 1: Caj", tlac);
+            Assert.Contains("|Riadok textu", tlac);
+
+            using (Sluzba sluzba = new Sluzba())
+            {
+                fm.OtvorSuplik_TS("MO", sluzba.Priecinok, 100, 20);
+                fm.Display_TS("DI", "Spolu", "3.50", sluzba.Priecinok, 100, 20);
+                CALLAZA_Mng_FM.IsEP2016 = true;
+                fm.TlacText_TS("TX", new ArrayList { "Riadok textu" }, sluzba.Priecinok, 100, 20);
+                Assert.Contains("[SUPLIK]", sluzba.Paska());
+                Assert.Contains("DISPLAY 2: 3.50", sluzba.Paska());
+                Assert.Contains("=== NEFISKALNY DOKLAD ===", sluzba.Paska());
+            }
+        }
+
+        [Fact]
+        public void TestovaciRezimACas()
+        {
+            Hashtable po = Pokladna.Kluce("40");
+            fm.NastavTestRezim(true, "TM", ref po);
+            fm.NastavTestRezim(false, "TM", ref po);
+            Assert.Contains("TESTOVACI REZIM ZAP", Pokladna.Paska());
+            fm.EasyPosWrites("\x1b;STDATETIME;" + Pokladna.Heslo + ";00;00;00;01;01;2020\r");
+            Assert.False(fm.NastavCas("zle", "CS"));
+            Assert.True(fm.NastavCas(Pokladna.Heslo, "CS"));
+
+            using (Sluzba sluzba = new Sluzba())
+            {
+                fm.NastavTestRezim_TS(true, "TM", ref po, sluzba.Priecinok, 100, 20);
+                Assert.Contains("TESTOVACI REZIM ZAP", sluzba.Paska());
+                Assert.False(fm.NastavCas_TS("zle", "CS", sluzba.Priecinok, 100, 20));
+                Assert.True(fm.NastavCas_TS(Pokladna.Heslo, "CS", sluzba.Priecinok, 100, 20));
+            }
+        }
+
+        [Fact]
+        public void KopieParagonuAKopiaDna()
+        {
+            Hashtable hodnoty = Pokladna.Kluce("30");
+            fm.TlacParagonFM(dvePolozky, "A", "TB", new ArrayList(), platby, "", ref hodnoty, new Hashtable(), false, false, "", "");
+            int paska = Pokladna.Paska().Length;
+            fm.TlacPoslednyParagonFM("PB");
+            fm.KopiaParagonFM("PB", "C");
+            Assert.Equal(2, Pokladna.Paska().Substring(paska).Split(new[] { "=== KOPIA DOKLADU ===" }, StringSplitOptions.None).Length - 1);
+            string den = DateTime.Now.ToString("yyyyMMdd");
+            fm.VytvorKopiuKP("KP", den);
+            Assert.Contains("Rozok", File.ReadAllText(den + "SD.TX"));
+
+            using (Sluzba sluzba = new Sluzba())
+            {
+                fm.TlacParagonFM_TS(dvePolozky, "A", sluzba.Priecinok, "TB", 100, 20, new ArrayList(), platby, "", ref hodnoty, new Hashtable(), false, false, "", "");
+                fm.TlacPoslednyParagonFM_TS("PB", sluzba.Priecinok, 100, 20);
+                hodnoty = Pokladna.Kluce("40");
+                fm.KopiaParagonFM_TS("PB", "C", sluzba.Priecinok, 100, 20, ref hodnoty);
+                Assert.Equal("1", hodnoty["40"]);
+                Assert.Contains("=== KOPIA DOKLADU ===", sluzba.Paska());
+                fm.VytvorKopiuKP_TS("KP", den, sluzba.Priecinok, 100, 20);
+                Assert.Contains("Vrecko", File.ReadAllText(Path.Combine(sluzba.Priecinok, den + "SD.TX")));
+            }
+        }
+
+        [Fact]
+        public void PriznakyZRegistra()
+        {
+            Hashtable priznaky = CALLAZA_EasyPos2010.VratHodnotyZRegFM("64");
+            foreach (DictionaryEntry p in priznaky) Assert.False((bool)p.Value, (string)p.Key);
+            priznaky = CALLAZA_EasyPos2010.VratHodnotyZRegFM("131077");
+            Assert.True((bool)priznaky["UD"] && (bool)priznaky["T1"] && (bool)priznaky["T3"]);
+            Assert.False((bool)priznaky["T2"]);
+            Assert.Null(CALLAZA_EasyPos2010.VratHodnotyZRegFM("x"));
+        }
+    }
+}
