@@ -923,7 +923,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
 
         /// <summary>
         /// Asks the module to resend unsent messages. Registers are read before and after, and the
-        /// whole sequence, IV reads included, is written to the device.
+        /// command is written to the device once, between the two reads.
         /// </summary>
         public void SendUnsent(string a_sParameter, ref Hashtable a_htHodnotyPred, ref Hashtable a_htHodnotyPo)
         {
@@ -948,14 +948,10 @@ namespace CALLAZA.FiskalnyModul.Easypos
                 NacitajHodnotyZapisaneNaFM(ref a_htHodnotyPred);
                 if (CALLAZA_Mng_FM.ZapisFM)
                 {
-                    EasyPosWrites(sAllCommands);
+                    EasyPosWrites(callaza_loc_sRetdoSub);
                 }
 
                 NacitajHodnotyZapisaneNaFM(ref a_htHodnotyPo);
-                if (CALLAZA_Mng_FM.ZapisFM)
-                {
-                    EasyPosWrites(sAllCommands);
-                }
             }
             catch (Exception e)
             {
