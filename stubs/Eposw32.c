@@ -9,6 +9,8 @@
  * Settings of the stand-in:
  *   SERVISNE_HESLO  the printer's service password, the only one STDATETIME accepts
  *   SADZBY_DPH      the printer's VAT rates in hundredths, registers 10..14
+ *   EPOS_START      environment variable: the code StartLibProc returns (default 0, ready),
+ *                   for a printer that does not come up
  *   EPOS_PASKA      environment variable naming the tape file (default: paska.txt in the
  *                   current folder); all that is printed or shown is appended there, one line
  *                   each, as "yyyymmdd|text" (the date by the printer's clock)
@@ -288,8 +290,9 @@ static int vykonaj(char *text)
 
 short StartLibProc(void)
 {
+    const char *kod = getenv("EPOS_START");
     dlzkaPrikazu = -1, predoslyEsc = 0, odpovedeZac = odpovedeKon = 0;
-    return 0;
+    return (short)(kod ? atoi(kod) : 0);
 }
 
 void ExitLibProc(void)

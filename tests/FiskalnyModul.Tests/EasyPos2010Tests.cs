@@ -23,10 +23,7 @@ namespace CALLAZA.FiskalnyModul.Tests
 
         private static DataTable Paragon(params object[][] riadky)
         {
-            DataTable dt = new DataTable();
-            foreach (string stlpec in new[] { "kodfm", "jc", "text", "ln", "pk", "sdph", "ft", "BeforeLineText", "LineText" }) dt.Columns.Add(stlpec);
-            foreach (object[] r in riadky) dt.Rows.Add(r);
-            return dt;
+            return Pokladna.Paragon(new[] { "kodfm", "jc", "text", "ln", "pk", "sdph", "ft", "BeforeLineText", "LineText" }, riadky);
         }
 
         private static readonly DataTable dvePolozky = Paragon(
@@ -35,9 +32,7 @@ namespace CALLAZA.FiskalnyModul.Tests
 
         private decimal Register(string kluc)
         {
-            Hashtable ht = Pokladna.Kluce(kluc);
-            fm.NacitajHodnotyZapisaneNaFM(ref ht);
-            return decimal.Parse((string)ht[kluc]);
+            return Pokladna.Register(fm.NacitajHodnotyZapisaneNaFM, kluc);
         }
 
         [Fact]

@@ -23,17 +23,12 @@ namespace CALLAZA.FiskalnyModul.Tests
 
         private static DataTable Paragon(params object[][] riadky)
         {
-            DataTable dt = new DataTable();
-            foreach (string stlpec in new[] { "jc", "ln", "pk", "text", "sdph", "ft" }) dt.Columns.Add(stlpec);
-            foreach (object[] r in riadky) dt.Rows.Add(r);
-            return dt;
+            return Pokladna.Paragon(new[] { "jc", "ln", "pk", "text", "sdph", "ft" }, riadky);
         }
 
         private decimal Register(string kluc)
         {
-            Hashtable ht = Pokladna.Kluce(kluc);
-            fm.NacitajHodnotyZapisaneNaFM(ref ht);
-            return decimal.Parse((string)ht[kluc]);
+            return Pokladna.Register(fm.NacitajHodnotyZapisaneNaFM, kluc);
         }
 
         [Fact]
@@ -46,6 +41,17 @@ namespace CALLAZA.FiskalnyModul.Tests
             Assert.Equal("10", sadzby["11"]);
             Assert.StartsWith(DateTime.Now.ToString("dd.MM.yyyy"), (string)sadzby["19"]);
             fm.ExitLibProcedure();
+            try
+            {
+                Environment.SetEnvironmentVariable("EPOS_START", "7");
+                Assert.Equal(7, fm.StartLibProcedure());
+                Environment.SetEnvironmentVariable("EPOS_START", "3");
+                Assert.Equal(300, fm.StartLibProcedure());
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("EPOS_START", null);
+            }
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
@@ -41,6 +42,25 @@ namespace CALLAZA.FiskalnyModul.Tests
             Hashtable ht = new Hashtable();
             foreach (string k in kluce) ht.Add(k, "");
             return ht;
+        }
+
+        public delegate void Citanie(ref Hashtable hodnoty);
+
+        /// <summary>Jeden register tlaciarne, precitany cez NacitajHodnotyZapisaneNaFM ovladaca.</summary>
+        public static decimal Register(Citanie citaj, string kluc)
+        {
+            Hashtable ht = Kluce(kluc);
+            citaj(ref ht);
+            return decimal.Parse((string)ht[kluc]);
+        }
+
+        /// <summary>Tabulka paragonu so stlpcami v poradi, v akom ich ovladac posiela.</summary>
+        public static DataTable Paragon(string[] stlpce, object[][] riadky)
+        {
+            DataTable dt = new DataTable();
+            foreach (string stlpec in stlpce) dt.Columns.Add(stlpec);
+            foreach (object[] r in riadky) dt.Rows.Add(r);
+            return dt;
         }
 
         /// <summary>Paska tlaciarne (priamej alebo sluzby v danom priecinku), v kodovani 852.</summary>
