@@ -55,11 +55,21 @@ static void datum(char *buf, const char *format)
     strftime(buf, 32, format, localtime(&t));
 }
 
+static const char *cestaPasky(void)
+{
+    const char *cesta = getenv("EPOS_PASKA");
+    return cesta && *cesta ? cesta : "paska.txt";
+}
+
+static void otvorDoklad(void)
+{
+    dokladOtvoreny = 1, dokladSuma = 0, poslednyDoklad[0] = '\0';
+}
+
 static void tlac(const char *text)
 {
     char den[32];
-    const char *cesta = getenv("EPOS_PASKA");
-    FILE *f = fopen(cesta && *cesta ? cesta : "paska.txt", "ab");
+    FILE *f = fopen(cestaPasky(), "ab");
     if (!f) return;
     datum(den, "%Y%m%d");
     fprintf(f, "%s|%s\n", den, text);
@@ -134,7 +144,7 @@ static int polozka(const char *kod, char **pole, int pocet)
     {
         const char *polozky[] = { "L", "LV", "D", "SS", "MI", "ZL" };
         for (int i = 0; i < 6; i++) if (!strcmp(kod, polozky[i])) return 2;
-        dokladOtvoreny = 1, dokladSuma = 0, poslednyDoklad[0] = '\0';
+        otvorDoklad();
     }
     dokladSuma += cisla[0] * cisla[1];
     riadok[0] = '\0';
@@ -164,14 +174,13 @@ static int nastavCas(char **pole, int pocet)
 static int kopiaDna(char **pole, int pocet)
 {
     char riadok[4096], subor[1024];
-    const char *cesta = getenv("EPOS_PASKA");
     FILE *vstup, *vystup;
     if (pocet < 3 || strlen(pole[1]) != 8) return 1;
     strncpy(subor, pole[2], sizeof(subor) - 1);
     subor[sizeof(subor) - 1] = '\0';
     for (char *c = subor; *c; c++) if (*c == '\\') *c = '/';
     if (!(vystup = fopen(subor, "wb"))) return 8;
-    if ((vstup = fopen(cesta && *cesta ? cesta : "paska.txt", "rb")))
+    if ((vstup = fopen(cestaPasky(), "rb")))
     {
         while (fgets(riadok, sizeof(riadok), vstup))
             if (!strncmp(riadok, pole[1], 8) && riadok[8] == '|') fputs(riadok + 9, vystup);
@@ -204,7 +213,7 @@ static int vykonaj(char *text)
     if (!strcmp(kod, "S") || !strcmp(kod, "SC"))
     {
         if (dokladOtvoreny) return 2;
-        dokladOtvoreny = 1, dokladSuma = 0, poslednyDoklad[0] = '\0';
+        otvorDoklad();
         snprintf(riadok, sizeof(riadok), "=== DOKLAD %s POKLADNIK %d%s ===", pocet > 1 ? pole[1] : "", pokladnik, testRezim ? " TEST" : "");
         tlac(riadok);
     }
@@ -229,8 +238,9 @@ static int vykonaj(char *text)
     }
     else if (!strcmp(kod, "KP"))
     {
-        denHotovost += cisloPola(pole, pocet, 1), denKarta += cisloPola(pole, pocet, 2);
-        snprintf(riadok, sizeof(riadok), "KOREKCIA PLATIDIEL HOTOVOST %.2f KARTA %.2f", cisloPola(pole, pocet, 1), cisloPola(pole, pocet, 2));
+        double hotovost = cisloPola(pole, pocet, 1), karta = cisloPola(pole, pocet, 2);
+        denHotovost += hotovost, denKarta += karta;
+        snprintf(riadok, sizeof(riadok), "KOREKCIA PLATIDIEL HOTOVOST %.2f KARTA %.2f", hotovost, karta);
         tlac(riadok);
     }
     else if (!strcmp(kod, "SN")) tlac("=== NEFISKALNY DOKLAD ===");
@@ -288,16 +298,16 @@ static int vykonaj(char *text)
     return 0;
 }
 
-short StartLibProc(void)
-{
-    const char *kod = getenv("EPOS_START");
-    dlzkaPrikazu = -1, predoslyEsc = 0, odpovedeZac = odpovedeKon = 0;
-    return (short)(kod ? atoi(kod) : 0);
-}
-
 void ExitLibProc(void)
 {
     dlzkaPrikazu = -1, predoslyEsc = 0, odpovedeZac = odpovedeKon = 0;
+}
+
+short StartLibProc(void)
+{
+    const char *kod = getenv("EPOS_START");
+    ExitLibProc();
+    return (short)(kod ? atoi(kod) : 0);
 }
 
 short EasyposWrite(unsigned char bajt)
