@@ -11,6 +11,10 @@
  *   SADZBY_DPH      the printer's VAT rates in hundredths, registers 10..14
  *   EPOS_START      environment variable: the code StartLibProc returns (default 0, ready),
  *                   for a printer that does not come up
+ *   EPOS_MODEL      environment variable, read at each register read: the printer model whose
+ *                   register numbers IV answers under (REGISTRE): unset or anything else as
+ *                   CALLAZA_EasyPos.GetValue, "2010" as CALLAZA_EasyPos2010.GetValue, "eKasa" as
+ *                   CALLAZA_EasyPoseKasa.GetValue
  *   EPOS_PASKA      environment variable naming the tape file (default: paska.txt in the
  *                   current folder); all that is printed or shown is appended there, one line
  *                   each, as "yyyymmdd|text" (the date by the printer's clock)
@@ -32,6 +36,14 @@
 #define SERVISNE_HESLO "SERVIS"
 static const int SADZBY_DPH[5] = { 2000, 1000, 0, 0, 0 };
 
+/* Register numbers per model: last VAT rate (from 10), cash in the drawer, day's total, day's
+   documents, day's cash, day's card, deposits, withdrawals, exchange rate, currency; -1 none. */
+static const int REGISTRE[3][10] = {
+    { 14, 29, 30, 40, 41, 42, -1, -1, 180, 181 },
+    { 13, 58, 40, 50, 52, 53, 36, 38, -1, -1 },
+    { 14, 59, 62, 51, 53, 54, 38, 40, -1, -1 },
+};
+
 #define MAX_PRIKAZ 8192
 #define MAX_POLI 32
 
@@ -42,7 +54,7 @@ static char odpovede[4096];
 static int odpovedeZac = 0, odpovedeKon = 0;
 
 static long posunCasu = 0;             /* printer clock minus system clock, seconds */
-static double gt = 0, suplik = 0, denSpolu = 0, denHotovost = 0, denKarta = 0;
+static double gt = 0, suplik = 0, denSpolu = 0, denHotovost = 0, denKarta = 0, vklady = 0, vybery = 0;
 static int denDoklady = 0, dokladOtvoreny = 0, testRezim = 0, pokladnik = 1;
 static double dokladSuma = 0;
 static char kurz[64] = "0", mena[64] = "";
@@ -108,17 +120,21 @@ static void zarad(const char *text)
 
 static void hodnotaRegistra(const char *kluc, char *buf)
 {
+    const char *model = getenv("EPOS_MODEL");
+    const int *r = REGISTRE[!model ? 0 : !strcmp(model, "2010") ? 1 : !strcmp(model, "eKasa") ? 2 : 0];
     int k = atoi(kluc);
-    if (k >= 10 && k <= 14) sprintf(buf, "%d", SADZBY_DPH[k - 10]);
+    if (k >= 10 && k <= r[0]) sprintf(buf, "%d", SADZBY_DPH[k - 10]);
     else if (k == 19) datum(buf, "%d.%m.%Y %H:%M:%S");
     else if (k == 20) sprintf(buf, "%.2f", gt);
-    else if (k == 29) sprintf(buf, "%.2f", suplik);
-    else if (k == 30) sprintf(buf, "%.2f", denSpolu);
-    else if (k == 40) sprintf(buf, "%d", denDoklady);
-    else if (k == 41) sprintf(buf, "%.2f", denHotovost);
-    else if (k == 42) sprintf(buf, "%.2f", denKarta);
-    else if (k == 180) strcpy(buf, kurz);
-    else if (k == 181) strcpy(buf, mena);
+    else if (k == r[1]) sprintf(buf, "%.2f", suplik);
+    else if (k == r[2]) sprintf(buf, "%.2f", denSpolu);
+    else if (k == r[3]) sprintf(buf, "%d", denDoklady);
+    else if (k == r[4]) sprintf(buf, "%.2f", denHotovost);
+    else if (k == r[5]) sprintf(buf, "%.2f", denKarta);
+    else if (k == r[6]) sprintf(buf, "%.2f", vklady);
+    else if (k == r[7]) sprintf(buf, "%.2f", vybery);
+    else if (k == r[8]) strcpy(buf, kurz);
+    else if (k == r[9]) strcpy(buf, mena);
     else strcpy(buf, "0");
 }
 
@@ -175,7 +191,7 @@ static int kopiaDna(char **pole, int pocet)
 {
     char riadok[4096], subor[1024];
     FILE *vstup, *vystup;
-    if (pocet < 3 || strlen(pole[1]) != 8) return 1;
+    if (pocet < 3 || strlen(pole[1]) != 8 || strspn(pole[1], "0123456789") != 8) return 1;
     strncpy(subor, pole[2], sizeof(subor) - 1);
     subor[sizeof(subor) - 1] = '\0';
     for (char *c = subor; *c; c++) if (*c == '\\') *c = '/';
@@ -233,6 +249,8 @@ static int vykonaj(char *text)
         double suma;
         if (pocet < 2 || !cislo(pole[1], &suma)) return 1;
         suplik += suma;
+        if (suma < 0) vybery -= suma;
+        else vklady += suma;
         snprintf(riadok, sizeof(riadok), "%s %.2f", suma < 0 ? "VYBER" : "VKLAD", suma < 0 ? -suma : suma);
         tlac(riadok);
     }

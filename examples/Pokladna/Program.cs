@@ -42,12 +42,12 @@ namespace CALLAZA.FiskalnyModul.Priklad
             paragon.Rows.Add("L", "1.20", "Rožok", "", "1", "5", "10");
             paragon.Rows.Add("L", "2.50", "Mlieko", "", "2", "2", "20");
             string[] platby = { "11.00", "0", "", "", "", "" };
-            Hashtable sucty = Kluce("30", "40");
+            Hashtable sucty = Kluce(CALLAZA_EasyPoseKasa.GetValue.Sden_sum, CALLAZA_EasyPoseKasa.GetValue.Sden_docs);
             if (vymena == null) fm.TlacParagonFM(paragon, "A", "TB", new ArrayList(), platby, "", ref sucty, new Hashtable(), false, false, "", "");
             else fm.TlacParagonFM_TS(paragon, "A", vymena, "TB", 100, 20, new ArrayList(), platby, "", ref sucty, new Hashtable(), false, false, "", "");
 
-            Console.WriteLine("Dnesny obrat: " + sucty["30"]);
-            Console.WriteLine("Pocet dokladov: " + sucty["40"]);
+            Console.WriteLine("Dnesny obrat: " + sucty[CALLAZA_EasyPoseKasa.GetValue.Sden_sum]);
+            Console.WriteLine("Pocet dokladov: " + sucty[CALLAZA_EasyPoseKasa.GetValue.Sden_docs]);
             fm.ExitLibProcedure();
         }
     }

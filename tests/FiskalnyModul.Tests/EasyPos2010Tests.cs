@@ -5,10 +5,11 @@ using System.IO;
 using CALLAZA.FiskalnyModul;
 using CALLAZA.FiskalnyModul.Easypos;
 using Xunit;
+using GetValue = CALLAZA.FiskalnyModul.Easypos.CALLAZA_EasyPos2010.GetValue;
 
 namespace CALLAZA.FiskalnyModul.Tests
 {
-    public class EasyPos2010Tests
+    public class EasyPos2010Tests : IDisposable
     {
         private readonly CALLAZA_EasyPos2010 fm = new CALLAZA_EasyPos2010();
         private readonly string zaloha = Pokladna.Nastav();
@@ -16,9 +17,15 @@ namespace CALLAZA.FiskalnyModul.Tests
 
         public EasyPos2010Tests()
         {
+            Environment.SetEnvironmentVariable("EPOS_MODEL", "2010");
             Hashtable sadzby = Pokladna.Kluce("10", "11", "12", "13");
             fm.NacitajHodnotyZapisaneNaFM(ref sadzby);
             CALLAZA_Mng_FM.SadzbyDPH = sadzby;
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("EPOS_MODEL", null);
         }
 
         private static DataTable Paragon(params object[][] riadky)
@@ -47,10 +54,10 @@ namespace CALLAZA.FiskalnyModul.Tests
 
             using (Sluzba sluzba = new Sluzba())
             {
-                ht = Pokladna.Kluce("10", "40");
+                ht = Pokladna.Kluce("10", GetValue.Sden_docs);
                 fm.NacitajHodnotyZapisaneNaFM_TS(ref ht, sluzba.Priecinok, "IV", 100, 20);
                 Assert.Equal("20", ht["10"]);
-                Assert.Equal("0", ht["40"]);
+                Assert.Equal("0", ht[GetValue.Sden_docs]);
             }
         }
 
@@ -68,9 +75,9 @@ namespace CALLAZA.FiskalnyModul.Tests
         {
             CALLAZA_Mng_FM.TlacFreeText = true;
             string log = Path.Combine(zaloha, "paragon.log");
-            decimal pred = Register("30");
+            decimal pred = Register(GetValue.Sden_z0);
             int paska = Pokladna.Paska().Length;
-            Hashtable hodnoty = Pokladna.Kluce("30");
+            Hashtable hodnoty = Pokladna.Kluce(GetValue.Sden_z0);
             fm.TlacParagonFM(dvePolozky, "A", "TB", new ArrayList(), platby, "\x1b;T;Hlavicka\r", ref hodnoty, new Hashtable(), false, false, "\x1b;T;Dakujeme\r", log);
 
             string tlac = Pokladna.Paska().Substring(paska);
@@ -79,13 +86,13 @@ namespace CALLAZA.FiskalnyModul.Tests
             Assert.Contains("|volny text", tlac);
             Assert.Contains("|za riadkom", tlac);
             Assert.True(tlac.IndexOf("SPOLU 5.00") < tlac.IndexOf("|Dakujeme"));
-            Assert.Equal(pred + 5.00m, Register("30"));
+            Assert.Equal(pred + 5.00m, Register(GetValue.Sden_z0));
             Assert.Contains("L;1.50;Rozok;2;B", File.ReadAllText(log));
             Assert.Single(Directory.GetFiles(zaloha, "TB_*.zal"));
 
             CALLAZA_Mng_FM.IsEP2016 = true;
             fm.TlacParagonFM(dvePolozky, "A", "TB", new ArrayList(), platby, "", ref hodnoty, new Hashtable(), false, false, "", "");
-            Assert.Equal(pred + 10.00m, decimal.Parse((string)hodnoty["30"]));
+            Assert.Equal(pred + 10.00m, decimal.Parse((string)hodnoty[GetValue.Sden_z0]));
             Assert.Contains("Tovar/Sluzba", Pokladna.Paska().Substring(paska));
         }
 
@@ -94,15 +101,15 @@ namespace CALLAZA.FiskalnyModul.Tests
         {
             using (Sluzba sluzba = new Sluzba())
             {
-                Hashtable hodnoty = Pokladna.Kluce("30", "40");
+                Hashtable hodnoty = Pokladna.Kluce(GetValue.Sden_z0, GetValue.Sden_docs);
                 DataTable skratka = Paragon(new object[] { "UF", "12.00", "Faktura 7", "1", "1", "0", "", "", "" });
                 fm.TlacParagonFM_TS(skratka, "A", sluzba.Priecinok, "TB", 100, 20, new ArrayList(), platby, "", ref hodnoty, new Hashtable(), false, true, "", "");
-                Assert.Equal("12.00", hodnoty["30"]);
-                Assert.Equal("1", hodnoty["40"]);
+                Assert.Equal("12.00", hodnoty[GetValue.Sden_z0]);
+                Assert.Equal("1", hodnoty[GetValue.Sden_docs]);
 
                 CALLAZA_Mng_FM.IsEP2016 = true;
                 fm.TlacParagonFM_TS(dvePolozky, "A", sluzba.Priecinok, "TB", 100, 20, new ArrayList(), platby, "", ref hodnoty, new Hashtable(), false, false, "", "");
-                Assert.Equal("17.00", hodnoty["30"]);
+                Assert.Equal("17.00", hodnoty[GetValue.Sden_z0]);
                 Assert.Contains("L 1.50 Rozok 2 B = 3.00", sluzba.Paska());
             }
         }
@@ -111,25 +118,25 @@ namespace CALLAZA.FiskalnyModul.Tests
         public void StornoParagonuNaObochCestach()
         {
             DataTable storno = Paragon(new object[] { "LL", "2.00", "Chlieb", "1", "-1", "20", "", "", "" });
-            decimal pred = Register("30");
-            Hashtable hodnoty = Pokladna.Kluce("30");
+            decimal pred = Register(GetValue.Sden_z0);
+            Hashtable hodnoty = Pokladna.Kluce(GetValue.Sden_z0);
             fm.StornoParagonuFM(storno, "A", "SB", new ArrayList(), new[] { "-2.00", "0", "", "", "", "" }, "", ref hodnoty, new Hashtable(), true, false, "");
-            Assert.Equal(pred - 2.00m, Register("30"));
+            Assert.Equal(pred - 2.00m, Register(GetValue.Sden_z0));
             Assert.Contains("L 2.00 Chlieb -1 D = -2.00", Pokladna.Paska());
 
             using (Sluzba sluzba = new Sluzba())
             {
                 fm.StornoParagonuFM_TS(storno, "A", sluzba.Priecinok, "SB", 100, 20, new ArrayList(), new[] { "-2.00", "0", "", "", "", "" }, "", ref hodnoty, new Hashtable(), true, false, "");
-                Assert.Equal("-2.00", hodnoty["30"]);
+                Assert.Equal("-2.00", hodnoty[GetValue.Sden_z0]);
             }
         }
 
         [Fact]
         public void UzavierkaAKopiaUzavierky()
         {
-            Hashtable pred = Pokladna.Kluce("30"), po = Pokladna.Kluce("30");
+            Hashtable pred = Pokladna.Kluce(GetValue.Sden_z0), po = Pokladna.Kluce(GetValue.Sden_z0);
             fm.TlacUzavierkaFM("DZ", "DZ", ref pred, ref po, "\x1b;U1\r");
-            Assert.Equal("0.00", po["30"]);
+            Assert.Equal("0.00", po[GetValue.Sden_z0]);
             fm.KopiaDU("DU", "1");
             Assert.Contains("=== KOPIA UZAVIERKY 1 ===", Pokladna.Paska());
 
@@ -137,11 +144,11 @@ namespace CALLAZA.FiskalnyModul.Tests
             {
                 Exception e = Assert.Throws<Exception>(() => fm.KopiaDU_TS("DU", "1", sluzba.Priecinok, 100, 20));
                 Assert.Equal("Nesprávna postupnosť príkazov (napr. najprv musí byť urobená uzávierka) (E1 : 2)", e.Message);
-                pred = Pokladna.Kluce("40");
-                po = Pokladna.Kluce("30");
+                pred = Pokladna.Kluce(GetValue.Sden_docs);
+                po = Pokladna.Kluce(GetValue.Sden_z0);
                 fm.TlacUzavierkaFM_TS("DZ", "DZ", ref pred, ref po, "", sluzba.Priecinok, 100, 20);
-                Assert.Equal("0", pred["40"]);
-                Assert.Equal("0.00", po["30"]);
+                Assert.Equal("0", pred[GetValue.Sden_docs]);
+                Assert.Equal("0.00", po[GetValue.Sden_z0]);
                 fm.KopiaDU_TS("DU", "1", sluzba.Priecinok, 100, 20);
                 Assert.Contains("=== KOPIA UZAVIERKY 1 ===", sluzba.Paska());
             }
@@ -150,22 +157,23 @@ namespace CALLAZA.FiskalnyModul.Tests
         [Fact]
         public void VkladVyberAKorekciaPlatidiel()
         {
-            Hashtable pred = Pokladna.Kluce("29", "41"), po = Pokladna.Kluce("29", "41");
+            Hashtable pred = Pokladna.Kluce(GetValue.Skasa, GetValue.Sden_plat1, GetValue.Vklad), po = Pokladna.Kluce(GetValue.Skasa, GetValue.Sden_plat1, GetValue.Vklad);
             fm.VkladVyber("VV", ref pred, 20m, ref po, "", true, "");
-            Assert.Equal(decimal.Parse((string)pred["29"]) + 20m, decimal.Parse((string)po["29"]));
+            Assert.Equal(decimal.Parse((string)pred[GetValue.Skasa]) + 20m, decimal.Parse((string)po[GetValue.Skasa]));
+            Assert.Equal(decimal.Parse((string)pred[GetValue.Vklad]) + 20m, decimal.Parse((string)po[GetValue.Vklad]));
             fm.KorekciaPlatidiel("KP", ref pred, new ArrayList { "3.00", "-3.00", "0", "0", "0", "0" }, ref po, "", false);
-            Assert.Equal(decimal.Parse((string)pred["41"]) + 3m, decimal.Parse((string)po["41"]));
+            Assert.Equal(decimal.Parse((string)pred[GetValue.Sden_plat1]) + 3m, decimal.Parse((string)po[GetValue.Sden_plat1]));
 
             using (Sluzba sluzba = new Sluzba())
             {
-                pred = Pokladna.Kluce("41");
-                po = Pokladna.Kluce("29");
+                pred = Pokladna.Kluce(GetValue.Sden_plat1);
+                po = Pokladna.Kluce(GetValue.Skasa);
                 fm.VkladVyber_TS("VV", ref pred, 20m, ref po, "", true, "\x1b;T;Vklad\r", sluzba.Priecinok, 100, 20);
-                Assert.Equal("20.00", po["29"]);
-                pred = Pokladna.Kluce("29");
-                po = Pokladna.Kluce("42");
+                Assert.Equal("20.00", po[GetValue.Skasa]);
+                pred = Pokladna.Kluce(GetValue.Skasa);
+                po = Pokladna.Kluce(GetValue.Sden_plat2);
                 fm.KorekciaPlatidiel_TS("KP", ref pred, new ArrayList { "0", "4.00", "0", "0", "0", "0" }, ref po, "", true, sluzba.Priecinok, 100, 20);
-                Assert.Equal("4.00", po["42"]);
+                Assert.Equal("4.00", po[GetValue.Sden_plat2]);
             }
         }
 
@@ -196,7 +204,7 @@ namespace CALLAZA.FiskalnyModul.Tests
         [Fact]
         public void TestovaciRezimACas()
         {
-            Hashtable po = Pokladna.Kluce("40");
+            Hashtable po = Pokladna.Kluce(GetValue.Sden_docs);
             fm.NastavTestRezim(true, "TM", ref po);
             fm.NastavTestRezim(false, "TM", ref po);
             Assert.Contains("TESTOVACI REZIM ZAP", Pokladna.Paska());
@@ -216,7 +224,7 @@ namespace CALLAZA.FiskalnyModul.Tests
         [Fact]
         public void KopieParagonuAKopiaDna()
         {
-            Hashtable hodnoty = Pokladna.Kluce("30");
+            Hashtable hodnoty = Pokladna.Kluce(GetValue.Sden_z0);
             fm.TlacParagonFM(dvePolozky, "A", "TB", new ArrayList(), platby, "", ref hodnoty, new Hashtable(), false, false, "", "");
             int paska = Pokladna.Paska().Length;
             fm.TlacPoslednyParagonFM("PB");
@@ -230,9 +238,9 @@ namespace CALLAZA.FiskalnyModul.Tests
             {
                 fm.TlacParagonFM_TS(dvePolozky, "A", sluzba.Priecinok, "TB", 100, 20, new ArrayList(), platby, "", ref hodnoty, new Hashtable(), false, false, "", "");
                 fm.TlacPoslednyParagonFM_TS("PB", sluzba.Priecinok, 100, 20);
-                hodnoty = Pokladna.Kluce("40");
+                hodnoty = Pokladna.Kluce(GetValue.Sden_docs);
                 fm.KopiaParagonFM_TS("PB", "C", sluzba.Priecinok, 100, 20, ref hodnoty);
-                Assert.Equal("1", hodnoty["40"]);
+                Assert.Equal("1", hodnoty[GetValue.Sden_docs]);
                 Assert.Contains("=== KOPIA DOKLADU ===", sluzba.Paska());
                 fm.VytvorKopiuKP_TS("KP", den, sluzba.Priecinok, 100, 20);
                 Assert.Contains("Vrecko", File.ReadAllText(Path.Combine(sluzba.Priecinok, den + "SD.TX")));

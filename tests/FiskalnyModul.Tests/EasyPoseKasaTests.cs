@@ -5,10 +5,11 @@ using System.IO;
 using CALLAZA.FiskalnyModul;
 using CALLAZA.FiskalnyModul.Easypos;
 using Xunit;
+using GetValue = CALLAZA.FiskalnyModul.Easypos.CALLAZA_EasyPoseKasa.GetValue;
 
 namespace CALLAZA.FiskalnyModul.Tests
 {
-    public class EasyPoseKasaTests
+    public class EasyPoseKasaTests : IDisposable
     {
         private readonly CALLAZA_EasyPoseKasa fm = new CALLAZA_EasyPoseKasa();
         private readonly string zaloha = Pokladna.Nastav();
@@ -16,9 +17,15 @@ namespace CALLAZA.FiskalnyModul.Tests
 
         public EasyPoseKasaTests()
         {
+            Environment.SetEnvironmentVariable("EPOS_MODEL", "eKasa");
             Hashtable sadzby = Pokladna.Kluce("10", "11", "12", "13", "14");
             fm.NacitajHodnotyZapisaneNaFM(ref sadzby);
             CALLAZA_Mng_FM.SadzbyDPH = sadzby;
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("EPOS_MODEL", null);
         }
 
         private static DataTable Paragon(params object[][] riadky)
@@ -85,9 +92,9 @@ namespace CALLAZA.FiskalnyModul.Tests
         {
             CALLAZA_Mng_FM.TlacFreeText = CALLAZA_Mng_FM.TlacLogo = true;
             string log = Path.Combine(zaloha, "paragon.log");
-            decimal pred = Register("30");
+            decimal pred = Register(GetValue.Sden_sum);
             int paska = Pokladna.Paska().Length;
-            Hashtable hodnoty = Pokladna.Kluce("30", "40");
+            Hashtable hodnoty = Pokladna.Kluce(GetValue.Sden_sum, GetValue.Sden_docs);
             fm.TlacParagonFM(dvePolozky, "A", "TB", new ArrayList(), platby, "", ref hodnoty, new Hashtable(), false, false, "\x1b;T;Dakujeme\r", log);
 
             string tlac = Pokladna.Paska().Substring(paska);
@@ -97,7 +104,7 @@ namespace CALLAZA.FiskalnyModul.Tests
             Assert.Contains("|volny text", tlac);
             Assert.Contains("|za riadkom", tlac);
             Assert.True(tlac.IndexOf("SPOLU 5.00") < tlac.IndexOf("|Dakujeme"));
-            Assert.Equal(pred + 5.00m, decimal.Parse((string)hodnoty["30"]));
+            Assert.Equal(pred + 5.00m, decimal.Parse((string)hodnoty[GetValue.Sden_sum]));
             Assert.Contains("L;2.00;Vrecko;1;A", File.ReadAllText(log));
             Assert.Single(Directory.GetFiles(zaloha, "TB_*.zal"));
 
@@ -105,10 +112,10 @@ namespace CALLAZA.FiskalnyModul.Tests
             {
                 DataTable skratka = Paragon(new object[] { "UF", "12.00", "Faktura 7", "", "1", "1", "0", "", "", "", "", "" });
                 fm.TlacParagonFM_TS(skratka, "A", sluzba.Priecinok, "TB", 100, 20, new ArrayList(), platby, "", ref hodnoty, new Hashtable(), false, true, "", "");
-                Assert.Equal("12.00", hodnoty["30"]);
+                Assert.Equal("12.00", hodnoty[GetValue.Sden_sum]);
                 fm.TlacParagonFM_TS(dvePolozky, "A;ND=TRUE", sluzba.Priecinok, "TB", 100, 20, new ArrayList(), platby, "", ref hodnoty, new Hashtable(), false, false, "\x1b;T;Dakujeme\r", log);
-                Assert.Equal("17.00", hodnoty["30"]);
-                Assert.Equal("2", hodnoty["40"]);
+                Assert.Equal("17.00", hodnoty[GetValue.Sden_sum]);
+                Assert.Equal("2", hodnoty[GetValue.Sden_docs]);
                 Assert.Contains("|[LOGO]", sluzba.Paska());
             }
         }
@@ -117,35 +124,35 @@ namespace CALLAZA.FiskalnyModul.Tests
         public void StornoParagonuNaObochCestach()
         {
             DataTable storno = Paragon(new object[] { "LL", "2.00", "Chlieb", "", "1", "-1", "20", "R-7", "", "", "", "" });
-            decimal pred = Register("30");
-            Hashtable hodnoty = Pokladna.Kluce("30");
+            decimal pred = Register(GetValue.Sden_sum);
+            Hashtable hodnoty = Pokladna.Kluce(GetValue.Sden_sum);
             fm.StornoParagonuFM(storno, "A", "SB", new ArrayList(), new[] { "-2.00", "0", "", "", "", "" }, "", ref hodnoty, new Hashtable(), true, false, "");
-            Assert.Equal(pred - 2.00m, Register("30"));
+            Assert.Equal(pred - 2.00m, Register(GetValue.Sden_sum));
             Assert.Contains("L 2.00 Chlieb -1 D REFID=R-7 = -2.00", Pokladna.Paska());
 
             using (Sluzba sluzba = new Sluzba())
             {
                 fm.StornoParagonuFM_TS(storno, "A", sluzba.Priecinok, "SB", 100, 20, new ArrayList(), new[] { "-2.00", "0", "", "", "", "" }, "", ref hodnoty, new Hashtable(), true, false, "");
-                Assert.Equal("-2.00", hodnoty["30"]);
+                Assert.Equal("-2.00", hodnoty[GetValue.Sden_sum]);
             }
         }
 
         [Fact]
         public void UzavierkaAKopiaUzavierky()
         {
-            Hashtable pred = Pokladna.Kluce("30"), po = Pokladna.Kluce("30");
+            Hashtable pred = Pokladna.Kluce(GetValue.Sden_sum), po = Pokladna.Kluce(GetValue.Sden_sum);
             fm.TlacUzavierkaFM("DZ", "DZ", ref pred, ref po, "");
-            Assert.Equal("0.00", po["30"]);
+            Assert.Equal("0.00", po[GetValue.Sden_sum]);
             fm.KopiaDU("DU", "1");
             Assert.Contains("=== KOPIA UZAVIERKY 1 ===", Pokladna.Paska());
 
             using (Sluzba sluzba = new Sluzba())
             {
-                pred = Pokladna.Kluce("40");
-                po = Pokladna.Kluce("30");
+                pred = Pokladna.Kluce(GetValue.Sden_docs);
+                po = Pokladna.Kluce(GetValue.Sden_sum);
                 fm.TlacUzavierkaFM_TS("DZ", "DZ", ref pred, ref po, "\x1b;U2\r", sluzba.Priecinok, 100, 20);
-                Assert.Equal("0", pred["40"]);
-                Assert.Equal("0.00", po["30"]);
+                Assert.Equal("0", pred[GetValue.Sden_docs]);
+                Assert.Equal("0.00", po[GetValue.Sden_sum]);
                 fm.KopiaDU_TS("DU", "1", sluzba.Priecinok, 100, 20);
                 Assert.Contains("=== KOPIA UZAVIERKY 1 ===", sluzba.Paska());
             }
@@ -154,22 +161,23 @@ namespace CALLAZA.FiskalnyModul.Tests
         [Fact]
         public void VkladVyberAKorekciaPlatidiel()
         {
-            Hashtable pred = Pokladna.Kluce("29", "41"), po = Pokladna.Kluce("29", "41");
+            Hashtable pred = Pokladna.Kluce(GetValue.Skasa, GetValue.Sden_plat1, GetValue.Vklad), po = Pokladna.Kluce(GetValue.Skasa, GetValue.Sden_plat1, GetValue.Vklad);
             fm.VkladVyber("VV", ref pred, 20m, "", ref po, "", true, "\x1b;T;Vklad\r");
-            Assert.Equal(decimal.Parse((string)pred["29"]) + 20m, decimal.Parse((string)po["29"]));
+            Assert.Equal(decimal.Parse((string)pred[GetValue.Skasa]) + 20m, decimal.Parse((string)po[GetValue.Skasa]));
+            Assert.Equal(decimal.Parse((string)pred[GetValue.Vklad]) + 20m, decimal.Parse((string)po[GetValue.Vklad]));
             fm.KorekciaPlatidiel("KP", ref pred, new ArrayList { "3.00", "-3.00", "0", "0", "0", "0" }, ref po, "", false);
-            Assert.Equal(decimal.Parse((string)pred["41"]) + 3m, decimal.Parse((string)po["41"]));
+            Assert.Equal(decimal.Parse((string)pred[GetValue.Sden_plat1]) + 3m, decimal.Parse((string)po[GetValue.Sden_plat1]));
 
             using (Sluzba sluzba = new Sluzba())
             {
-                pred = Pokladna.Kluce("41");
-                po = Pokladna.Kluce("29");
+                pred = Pokladna.Kluce(GetValue.Sden_plat1);
+                po = Pokladna.Kluce(GetValue.Skasa);
                 fm.VkladVyber_TS("VV", ref pred, -5m, "", ref po, "", true, "", sluzba.Priecinok, 100, 20);
-                Assert.Equal("-5.00", po["29"]);
-                pred = Pokladna.Kluce("29");
-                po = Pokladna.Kluce("42");
+                Assert.Equal("-5.00", po[GetValue.Skasa]);
+                pred = Pokladna.Kluce(GetValue.Skasa);
+                po = Pokladna.Kluce(GetValue.Sden_plat2);
                 fm.KorekciaPlatidiel_TS("KP", ref pred, new ArrayList { "0", "4.00", "0", "0", "0", "0" }, ref po, "", true, sluzba.Priecinok, 100, 20);
-                Assert.Equal("4.00", po["42"]);
+                Assert.Equal("4.00", po[GetValue.Sden_plat2]);
             }
         }
 
@@ -199,7 +207,7 @@ namespace CALLAZA.FiskalnyModul.Tests
         [Fact]
         public void TestovaciRezimACas()
         {
-            Hashtable po = Pokladna.Kluce("40");
+            Hashtable po = Pokladna.Kluce(GetValue.Sden_docs);
             fm.NastavTestRezim(true, "TM", ref po);
             fm.NastavTestRezim(false, "TM", ref po);
             Assert.Contains("TESTOVACI REZIM VYP", Pokladna.Paska());
@@ -220,7 +228,7 @@ namespace CALLAZA.FiskalnyModul.Tests
         public void OdoslanieNeodoslanych()
         {
             int paska = Pokladna.Paska().Length;
-            Hashtable pred = Pokladna.Kluce("40"), po = Pokladna.Kluce("41");
+            Hashtable pred = Pokladna.Kluce(GetValue.Sden_docs), po = Pokladna.Kluce(GetValue.Sden_plat1);
             fm.SendUnsent("SU", ref pred, ref po);
             string tlac = Pokladna.Paska().Substring(paska);
             Assert.Equal(tlac.IndexOf("[NEODOSLANE ODOSLANE]"), tlac.LastIndexOf("[NEODOSLANE ODOSLANE]"));
@@ -229,8 +237,8 @@ namespace CALLAZA.FiskalnyModul.Tests
             using (Sluzba sluzba = new Sluzba())
             {
                 fm.SendUnsent_TS("SU", ref pred, ref po, sluzba.Priecinok, 100, 20);
-                Assert.Equal("0", pred["40"]);
-                Assert.Equal("0.00", po["41"]);
+                Assert.Equal("0", pred[GetValue.Sden_docs]);
+                Assert.Equal("0.00", po[GetValue.Sden_plat1]);
                 Assert.Contains("[NEODOSLANE ODOSLANE]", sluzba.Paska());
             }
         }
@@ -238,7 +246,7 @@ namespace CALLAZA.FiskalnyModul.Tests
         [Fact]
         public void KopieParagonuAKopiaDna()
         {
-            Hashtable hodnoty = Pokladna.Kluce("30");
+            Hashtable hodnoty = Pokladna.Kluce(GetValue.Sden_sum);
             fm.TlacParagonFM(dvePolozky, "A", "TB", new ArrayList(), platby, "", ref hodnoty, new Hashtable(), false, false, "", "");
             int paska = Pokladna.Paska().Length;
             fm.TlacPoslednyParagonFM("PB");
@@ -254,9 +262,9 @@ namespace CALLAZA.FiskalnyModul.Tests
                 Assert.EndsWith("(E1 : 2)", e.Message);
                 fm.TlacParagonFM_TS(dvePolozky, "A", sluzba.Priecinok, "TB", 100, 20, new ArrayList(), platby, "", ref hodnoty, new Hashtable(), false, false, "", "");
                 fm.TlacPoslednyParagonFM_TS("PB", sluzba.Priecinok, 100, 20);
-                hodnoty = Pokladna.Kluce("40");
+                hodnoty = Pokladna.Kluce(GetValue.Sden_docs);
                 fm.KopiaParagonFM_TS("PB", "C", sluzba.Priecinok, 100, 20, ref hodnoty);
-                Assert.Equal("1", hodnoty["40"]);
+                Assert.Equal("1", hodnoty[GetValue.Sden_docs]);
                 Assert.Contains("=== KOPIA DOKLADU ===", sluzba.Paska());
                 fm.VytvorKopiuKP_TS("KP", den, sluzba.Priecinok, 100, 20);
                 Assert.Contains("Vrecko", File.ReadAllText(Path.Combine(sluzba.Priecinok, den + "SD.TX")));
