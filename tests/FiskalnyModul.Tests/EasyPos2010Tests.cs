@@ -166,9 +166,10 @@ namespace CALLAZA.FiskalnyModul.Tests
 
             using (Sluzba sluzba = new Sluzba())
             {
-                pred = Pokladna.Kluce(GetValue.Sden_plat1);
+                pred = Pokladna.Kluce(GetValue.Skasa);
                 po = Pokladna.Kluce(GetValue.Skasa);
                 fm.VkladVyber_TS("VV", ref pred, 20m, ref po, "", true, "\x1b;T;Vklad\r", sluzba.Priecinok, 100, 20);
+                Assert.Equal("0.00", pred[GetValue.Skasa]);
                 Assert.Equal("20.00", po[GetValue.Skasa]);
                 pred = Pokladna.Kluce(GetValue.Skasa);
                 po = Pokladna.Kluce(GetValue.Sden_plat2);

@@ -150,9 +150,10 @@ namespace CALLAZA.FiskalnyModul.Tests
                 fm.TlacParagonFM_TS(Paragon(new object[] { "4.00", "1", "1", "Mlieko", "20", "" }), "A", sluzba.Priecinok, "TB", 200, 20,
                     new ArrayList { "L" }, new[] { "4.00", "0", "" }, "", ref hodnoty, new Hashtable(), false);
                 pred = Pokladna.Kluce("30");
-                po = Pokladna.Kluce("40");
+                po = Pokladna.Kluce("30", "40");
                 fm.TlacUzavierkaFM_TS("DZ", ref pred, ref po, "", sluzba.Priecinok, 200, 20);
                 Assert.Equal("4.00", pred["30"]);
+                Assert.Equal("0.00", po["30"]);
                 Assert.Equal("0", po["40"]);
             }
         }

@@ -170,9 +170,10 @@ namespace CALLAZA.FiskalnyModul.Tests
 
             using (Sluzba sluzba = new Sluzba())
             {
-                pred = Pokladna.Kluce(GetValue.Sden_plat1);
+                pred = Pokladna.Kluce(GetValue.Skasa);
                 po = Pokladna.Kluce(GetValue.Skasa);
                 fm.VkladVyber_TS("VV", ref pred, -5m, "", ref po, "", true, "", sluzba.Priecinok, 100, 20);
+                Assert.Equal("0.00", pred[GetValue.Skasa]);
                 Assert.Equal("-5.00", po[GetValue.Skasa]);
                 pred = Pokladna.Kluce(GetValue.Skasa);
                 po = Pokladna.Kluce(GetValue.Sden_plat2);

@@ -2153,6 +2153,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
             // tables.
             int pocetElementovHashuPo = callaza_a_htHodnotyPo.Count;
             Hashtable newHodnoty = new Hashtable();
+            Hashtable newHodnotyPo = new Hashtable();
             try
             {
                 System.Text.Encoding callaza_se_EncodingToUse = null;
@@ -2242,10 +2243,10 @@ namespace CALLAZA.FiskalnyModul.Easypos
                                                 tmpValue = d.ToString();
                                             }
                                             // A key requested both before and after the command
-                                            // appears twice in the answer. The second Add throws,
-                                            // so this method needs the two tables to have disjoint
-                                            // keys.
-                                            newHodnoty.Add(key, tmpValue);
+                                            // appears twice in the answer, the before-value first;
+                                            // its second value belongs to the "after" table.
+                                            if (newHodnoty.ContainsKey(key)) newHodnotyPo[key] = tmpValue;
+                                            else newHodnoty.Add(key, tmpValue);
                                         }
                                         else if (line.IndexOf("E") > -1)
                                         {
@@ -2286,8 +2287,9 @@ namespace CALLAZA.FiskalnyModul.Easypos
             }
 
             // Each value goes back to whichever table asked for its key, checking the "before"
-            // table first. The counts are checked first, so a short answer changes neither table.
-            if (outputKomunikacie == "OK" && newHodnoty.Count == pocetElementovHashuPred + pocetElementovHashuPo)
+            // table first; a key's second value goes to the "after" table. The counts are checked
+            // first, so a short answer changes neither table.
+            if (outputKomunikacie == "OK" && newHodnoty.Count + newHodnotyPo.Count == pocetElementovHashuPred + pocetElementovHashuPo)
             {
                 foreach (System.Collections.DictionaryEntry myItem in newHodnoty)
                 {
@@ -2297,6 +2299,8 @@ namespace CALLAZA.FiskalnyModul.Easypos
                     else if (callaza_a_htHodnotyPo.ContainsKey(tmpObject))
                         callaza_a_htHodnotyPo[tmpObject] = myItem.Value;
                 }
+                foreach (System.Collections.DictionaryEntry myItem in newHodnotyPo)
+                    callaza_a_htHodnotyPo[myItem.Key] = myItem.Value;
             }
             else
             {

@@ -2263,6 +2263,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
             int iRegHodnotyPo = callaza_a_htHodnotyPo.Count;
 
             Hashtable callaza_loc_htHodnotyFM = new Hashtable();
+            Hashtable callaza_loc_htHodnotyFMPo = new Hashtable();
 
             try
             {
@@ -2313,6 +2314,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                                 // file read on an earlier attempt does not leave duplicate keys
                                 // behind.
                                 callaza_loc_htHodnotyFM.Clear();
+                                callaza_loc_htHodnotyFMPo.Clear();
 
                                 CALLAZA_m_Delay(callaza_loc_sFileOutput, callaza_a_iCasovaSlucka);
 
@@ -2345,7 +2347,11 @@ namespace CALLAZA.FiskalnyModul.Easypos
                                                 callaza_loc_d /= 100;
                                                 value = callaza_loc_d.ToString();
                                             }
-                                            callaza_loc_htHodnotyFM.Add(key, value);
+                                            // A key asked for both before and after the command
+                                            // comes twice, the before-value first; the second
+                                            // value belongs to the after-table.
+                                            if (callaza_loc_htHodnotyFM.ContainsKey(key)) callaza_loc_htHodnotyFMPo[key] = value;
+                                            else callaza_loc_htHodnotyFM.Add(key, value);
                                         }
                                         else if (line.IndexOf("E") > -1)
                                         {
@@ -2386,18 +2392,19 @@ namespace CALLAZA.FiskalnyModul.Easypos
             catch (Exception callaza_loc_ex) {
                 throw callaza_loc_ex;
             }
-            // A successful reply must be "OK" and must carry exactly one value per key across both
-            // tables, before plus after. Each value is then routed to the table that owns its key,
-            // checking the before-table first, so a key present in both is filled only in the
-            // before-table. On any mismatch the caller's tables are left untouched and an
+            // A successful reply must be "OK" and must carry exactly one value per key of each
+            // table, before plus after. Each value is then routed to the table that owns its key,
+            // checking the before-table first; the second value of a key present in both goes to
+            // the after-table. On any mismatch the caller's tables are left untouched and an
             // exception is thrown.
-            if (callaza_loc_resultFM == "OK" && callaza_loc_htHodnotyFM.Count == iRegHodnotyPred + iRegHodnotyPo) {
+            if (callaza_loc_resultFM == "OK" && callaza_loc_htHodnotyFM.Count + callaza_loc_htHodnotyFMPo.Count == iRegHodnotyPred + iRegHodnotyPo) {
                 foreach (DictionaryEntry callaza_loc_deTemp in callaza_loc_htHodnotyFM)
                 {
                     object callaza_loc_oKey = callaza_loc_deTemp.Key;
                     if (callaza_a_htHodnotyPred.ContainsKey(callaza_loc_oKey)) callaza_a_htHodnotyPred[callaza_loc_oKey] = callaza_loc_deTemp.Value;
                     else if (callaza_a_htHodnotyPo.ContainsKey(callaza_loc_oKey)) callaza_a_htHodnotyPo[callaza_loc_oKey] = callaza_loc_deTemp.Value;
                 }
+                foreach (DictionaryEntry callaza_loc_deTemp in callaza_loc_htHodnotyFMPo) callaza_a_htHodnotyPo[callaza_loc_deTemp.Key] = callaza_loc_deTemp.Value;
             }
             else
             {

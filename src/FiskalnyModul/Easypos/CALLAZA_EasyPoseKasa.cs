@@ -3151,6 +3151,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
 
             Hashtable htOut;
             htOut = new Hashtable();
+            Hashtable htOutPo = new Hashtable();
             try
             {
                 // Old .out files are removed before the new IN is written, so a result left from
@@ -3248,9 +3249,10 @@ namespace CALLAZA.FiskalnyModul.Easypos
                         if (System.IO.File.Exists(sOut) == true)
                         {
                             // A retry rereads the whole OUT file, so values collected on an
-                            // earlier pass are dropped first; otherwise Add would throw on the
-                            // repeated keys.
+                            // earlier pass are dropped first; otherwise they would be counted
+                            // twice.
                             htOut.Clear();
+                            htOutPo.Clear();
                             CALLAZA_m_Delay(sOut, callaza_a_iCasovaSlucka);
                             try
                             {
@@ -3292,7 +3294,11 @@ namespace CALLAZA.FiskalnyModul.Easypos
                                             sVal = dHodnota.ToString();
                                         }
 
-                                        htOut.Add(callaza_loc_s_KeyToAdd, sVal);
+                                        // A key asked for both before and after the command
+                                        // comes twice, the "before" value first; the second
+                                        // value belongs to the "after" table.
+                                        if (htOut.ContainsKey(callaza_loc_s_KeyToAdd)) htOutPo[callaza_loc_s_KeyToAdd] = sVal;
+                                        else htOut.Add(callaza_loc_s_KeyToAdd, sVal);
                                     }
                                     else if (sContentOut.IndexOf("E") > -1)
                                     {
@@ -3338,13 +3344,13 @@ namespace CALLAZA.FiskalnyModul.Easypos
             }
 
             // Success needs both an "OK" line and exactly as many key=value lines as the two input
-            // tables had keys together. A partial answer, or a duplicate key that made Add throw,
-            // leaves both tables untouched and ends in an exception.
-            if ((sRetVal == "OK") && (htOut.Count == iCountPred + iCountPo))
+            // tables had keys together. A partial answer leaves both tables untouched and ends in
+            // an exception.
+            if ((sRetVal == "OK") && (htOut.Count + htOutPo.Count == iCountPred + iCountPo))
             {
                 // Each value read back goes to the table that asked for it. A key is looked up in
-                // the "before" table first, so a key present in both tables is only ever filled in
-                // the "before" one.
+                // the "before" table first; the second value of a key present in both tables goes
+                // to the "after" one.
                 foreach (DictionaryEntry HodnotaZFM in htOut)
                 {
                     var sKeyNew = HodnotaZFM.Key;
@@ -3356,6 +3362,10 @@ namespace CALLAZA.FiskalnyModul.Easypos
                     {
                         callaza_a_htHodnotyPo[sKeyNew] = HodnotaZFM.Value;
                     }
+                }
+                foreach (DictionaryEntry HodnotaZFM in htOutPo)
+                {
+                    callaza_a_htHodnotyPo[HodnotaZFM.Key] = HodnotaZFM.Value;
                 }
             }
             else
