@@ -81,21 +81,22 @@ namespace CALLAZA.FiskalnyModul.Tests
         public void ParagonSaVytlaciAZvysiDennySucet()
         {
             CALLAZA_Mng_FM.TlacFreeText = CALLAZA_Mng_FM.TlacSercis = CALLAZA_Mng_FM.TlacSarze = true;
+            CALLAZA_Mng_FM.KodovanieBlocku = CALLAZA_Mng_FM.enc_852;
             decimal pred = Register("30");
             int paska = Pokladna.Paska().Length;
             DataTable dt = Paragon(
                 new object[] { "1.50", "1", "2", "Rozok", "20", "" },
-                new object[] { "0", "2", "3", "Poznamka", "0", "" },
-                new object[] { "2.00", "3R1", "1", "Vrecko", "0", "volny text" });
-            Hashtable sarze = new Hashtable { { "3", "SN|12345|1\r\nSA|LOT7|3\r\n" } };
+                new object[] { "0", "2", "3", "Poznámka", "0", "" },
+                new object[] { "2.00", "3R1", "1", "Vrecko", "0", "horká 70 % kakaa" });
+            Hashtable sarze = new Hashtable { { "3", "SN|12345|1\r\nSA|Šarža 12|3\r\n" } };
             fm.TlacParagonFM(dt, "A", "TB", new ArrayList { "L", "", "L" }, new[] { "5.00", "0", "" }, "", sarze, false);
 
             string tlac = Pokladna.Paska().Substring(paska);
             Assert.Contains("L 1.50 2 Rozok B = 3.00", tlac);
-            Assert.Contains("|Poznamka", tlac);
-            Assert.Contains("volny text", tlac);
+            Assert.Contains("|Poznámka", tlac);
+            Assert.Contains("|horká 70 % kakaa", tlac);
             Assert.Contains("SC:12345", tlac);
-            Assert.Contains("LOT7", tlac);
+            Assert.Contains("|Šarža 12 ", tlac);
             Assert.Contains("SPOLU 5.00 HOTOVOST 5.00", tlac);
             Assert.Equal(pred + 5.00m, Register("30"));
             Assert.Single(Directory.GetFiles(zaloha, "NTS-TB_*.zal"));
@@ -107,13 +108,18 @@ namespace CALLAZA.FiskalnyModul.Tests
             using (Sluzba sluzba = new Sluzba())
             {
                 CALLAZA_Mng_FM.KodovanieBlocku = CALLAZA_Mng_FM.enc_852;
+                CALLAZA_Mng_FM.TlacFreeText = CALLAZA_Mng_FM.TlacSarze = true;
                 Hashtable hodnoty = Pokladna.Kluce("30", "40");
-                DataTable dt = Paragon(new object[] { "2.50", "1", "2", "Čokoláda", "10", "" });
-                fm.TlacParagonFM_TS(dt, "B", sluzba.Priecinok, "TB", 200, 20, new ArrayList { "L" }, new[] { "5.00", "0", "" }, "", ref hodnoty, new Hashtable(), false);
+                DataTable dt = Paragon(new object[] { "2.50", "1R1", "2", "Čokoláda", "10", "horká 70 % kakaa" }, new object[] { "0", "2", "0", "Poznámka", "0", "" });
+                Hashtable sarze = new Hashtable { { "1", "SA|Šarža 12|2\r\n" } };
+                fm.TlacParagonFM_TS(dt, "B", sluzba.Priecinok, "TB", 200, 20, new ArrayList { "L" }, new[] { "5.00", "0", "" }, "", ref hodnoty, sarze, false);
 
                 Assert.Equal("5.00", hodnoty["30"]);
                 Assert.Equal("1", hodnoty["40"]);
                 Assert.Contains("L 2.50 2 Čokoláda C = 5.00", sluzba.Paska());
+                Assert.Contains("|horká 70 % kakaa", sluzba.Paska());
+                Assert.Contains("|Šarža 12 ", sluzba.Paska());
+                Assert.Contains("|Poznámka", sluzba.Paska());
             }
         }
 
@@ -268,7 +274,7 @@ namespace CALLAZA.FiskalnyModul.Tests
             Assert.Equal("\u00ACaj", fm.PrekodujRetazec("Čaj", "852", false));
             Assert.Equal("Čaj", fm.PrekodujRetazec("Čaj", "852", true));
             Assert.Equal("Caj zlty", fm.PrekodujRetazec("Čaj žltý", "", false));
-            Assert.Equal("abc\r\nde", CALLAZA_EasyPos.OdstranNavestiaZTextu("T,'abc'\r\nX\r\nT,'de'\r\nT,'posledny'"));
+            Assert.Equal("abc\r\nde\r\nposledny", CALLAZA_EasyPos.OdstranNavestiaZTextu("T,'abc'\r\nX\r\nT,'de'\r\nT,'posledny'"));
             Assert.Equal("S;1", fm.VratEscSeqPreMod("b"));
             Assert.Equal("SC;112", fm.VratEscSeqPreMod("b12"));
             Assert.Equal("2.35", fm.CALLAZA_m_AdjustNumericString("2.345", 2));

@@ -952,12 +952,11 @@ namespace CALLAZA.FiskalnyModul.Easypos
         {
             // odstranenie prefixu a sufixu navestia
             System.IO.StringReader str = new System.IO.StringReader(input);
-            string tmpLine = str.ReadLine();
+            string tmpLine;
             string retText = "";
 
-            // The loop checks for remaining input before it handles the line it already holds. A
-            // line is taken into the result only if more characters follow it.
-            while (str.Peek() > -1)
+            // Every line read is handled, the last one too.
+            while ((tmpLine = str.ReadLine()) != null)
             {
                 // Only lines starting with "T," are kept. From each, the first three characters
                 // and the last one are dropped. For example, "T,'abc'" gives "abc". Kept lines are
@@ -972,7 +971,6 @@ namespace CALLAZA.FiskalnyModul.Easypos
                     {
                         retText = retText + "\r\n" + tmpLine.Substring(3, tmpLine.Length - 4);
                     }
-                tmpLine = str.ReadLine();
             }
             return retText;
         }
@@ -997,7 +995,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
             foreach (System.Data.DataRow dr in HodnotyPreTlac.Rows)
             {
                 if (dr["jc"].ToString() == "0")
-                    sRetVrtlCas += this.CALLAZA_m_VratTextRiadokPreFM(dr, ref nell);
+                    sRetVrtlCas += this.CALLAZA_m_VratTextRiadokPreFM(dr, ref nell, false);
                 else
                 {
                     //v datatable ww_t_Paragon1 urcuje tento stlpec ktory znak kodovania fiskalu sa ma pouzit
@@ -1022,9 +1020,9 @@ namespace CALLAZA.FiskalnyModul.Easypos
                 // appear in ln for any row that has this extra text.
                 if (dr["ln"].ToString().IndexOf("R1") > -1)
                 {
-                    sRetVrtlCas += this.CALLAZA_m_VratFreeTextPreFM(dr["ft"].ToString());
+                    sRetVrtlCas += this.CALLAZA_m_VratFreeTextPreFM(dr["ft"].ToString(), false);
                     tmpCast = dr["ln"].ToString().Replace("R1", "");
-                    if (callaza_a_htSercisSarze.ContainsKey(tmpCast)) sRetVrtlCas += this.CALLAZA_m_VratSercisSarzePreFM(callaza_a_htSercisSarze[tmpCast].ToString());
+                    if (callaza_a_htSercisSarze.ContainsKey(tmpCast)) sRetVrtlCas += this.CALLAZA_m_VratSercisSarzePreFM(callaza_a_htSercisSarze[tmpCast].ToString(), false);
                 }
             }
             // The receipt is closed with a single K command built from three payment fields, with
@@ -1066,7 +1064,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
             foreach (System.Data.DataRow dr in HodnotyPreTlac.Rows)
             {
                 if (dr["jc"].ToString() == "0")
-                    sRetVrtlCas += this.CALLAZA_m_VratTextRiadokPreFM(dr, ref nell);
+                    sRetVrtlCas += this.CALLAZA_m_VratTextRiadokPreFM(dr, ref nell, false);
                 else
                 {
                     //v datatable ww_t_Paragon1 urcuje tento stlpec ktory znak kodovania fiskalu sa ma pouzit
@@ -1085,9 +1083,9 @@ namespace CALLAZA.FiskalnyModul.Easypos
                 }
                 if (dr["ln"].ToString().IndexOf("R1") > -1)
                 {
-                    sRetVrtlCas += this.CALLAZA_m_VratFreeTextPreFM(dr["ft"].ToString());
+                    sRetVrtlCas += this.CALLAZA_m_VratFreeTextPreFM(dr["ft"].ToString(), false);
                     tmpCast = dr["ln"].ToString().Replace("R1", "");
-                    if (callaza_a_htSercisSarze.ContainsKey(tmpCast)) sRetVrtlCas += this.CALLAZA_m_VratSercisSarzePreFM(callaza_a_htSercisSarze[tmpCast].ToString());
+                    if (callaza_a_htSercisSarze.ContainsKey(tmpCast)) sRetVrtlCas += this.CALLAZA_m_VratSercisSarzePreFM(callaza_a_htSercisSarze[tmpCast].ToString(), false);
                 }
             }
             string retval = sRetVrtlCas + "\x001B;K;" + callaza_a_sCashCard[0] + ";" + callaza_a_sCashCard[1] + ";0;" + callaza_a_sCashCard[2] + '\r';
@@ -1129,7 +1127,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                 foreach (System.Data.DataRow dr in HodnotyPreTlac.Rows)
                 {
                     if (dr["jc"].ToString() == "0")
-                        sRetVrtlCas += this.CALLAZA_m_VratTextRiadokPreFM(dr, ref nell);
+                        sRetVrtlCas += this.CALLAZA_m_VratTextRiadokPreFM(dr, ref nell, true);
                     else
                     {
                         //v datatable ww_t_Paragon1 urcuje tento stlpec ktory znak kodovania fiskalu sa ma pouzit
@@ -1149,9 +1147,9 @@ namespace CALLAZA.FiskalnyModul.Easypos
                     }
                     if (dr["ln"].ToString().IndexOf("R1") > -1)
                     {
-                        sRetVrtlCas += CALLAZA_m_VratFreeTextPreFM(dr["ft"].ToString());
+                        sRetVrtlCas += CALLAZA_m_VratFreeTextPreFM(dr["ft"].ToString(), true);
                         tmpCast = dr["ln"].ToString().Replace("R1", "");
-                        if (callaza_a_htSercisSarze.ContainsKey(tmpCast)) sRetVrtlCas += CALLAZA_m_VratSercisSarzePreFM(callaza_a_htSercisSarze[tmpCast].ToString());
+                        if (callaza_a_htSercisSarze.ContainsKey(tmpCast)) sRetVrtlCas += CALLAZA_m_VratSercisSarzePreFM(callaza_a_htSercisSarze[tmpCast].ToString(), true);
                     }
                 }
                 string retval = sRetVrtlCas + "\x001B;K;" + callaza_a_sCashCard[0] + ";" + callaza_a_sCashCard[1] + ";0;" + callaza_a_sCashCard[2] + '\r';
@@ -1197,7 +1195,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                 foreach (System.Data.DataRow dr in HodnotyPreTlac.Rows)
                 {
                     if (dr["jc"].ToString() == "0")
-                        sRetVrtlCas += CALLAZA_m_VratTextRiadokPreFM(dr, ref nell);
+                        sRetVrtlCas += CALLAZA_m_VratTextRiadokPreFM(dr, ref nell, true);
                     else
                     {
                         //v datatable ww_t_Paragon1 urcuje tento stlpec ktory znak kodovania fiskalu sa ma pouzit
@@ -1214,9 +1212,9 @@ namespace CALLAZA.FiskalnyModul.Easypos
                     }
                     if (dr["ln"].ToString().IndexOf("R1") > -1)
                     {
-                        sRetVrtlCas += CALLAZA_m_VratFreeTextPreFM(dr["ft"].ToString());
+                        sRetVrtlCas += CALLAZA_m_VratFreeTextPreFM(dr["ft"].ToString(), true);
                         tmpCast = dr["ln"].ToString().Replace("R1", "");
-                        if (callaza_a_htSercisSarze.ContainsKey(tmpCast)) sRetVrtlCas += CALLAZA_m_VratSercisSarzePreFM(callaza_a_htSercisSarze[tmpCast].ToString());
+                        if (callaza_a_htSercisSarze.ContainsKey(tmpCast)) sRetVrtlCas += CALLAZA_m_VratSercisSarzePreFM(callaza_a_htSercisSarze[tmpCast].ToString(), true);
                     }
                 }
                 string retval = sRetVrtlCas + "\x001B;K;" + callaza_a_sCashCard[0] + ";" + callaza_a_sCashCard[1] + ";0;" + callaza_a_sCashCard[2] + '\r';
@@ -1814,8 +1812,8 @@ namespace CALLAZA.FiskalnyModul.Easypos
         }
             #endregion
 
-        #region private string CALLAZA_m_VratTextRiadokPreFM(System.Data.DataRow callaza_a_drTemp, ref int callaza_a_iRiadok)
-        private string CALLAZA_m_VratTextRiadokPreFM(System.Data.DataRow callaza_a_drTemp, ref int callaza_a_iRiadok)
+        #region private string CALLAZA_m_VratTextRiadokPreFM(System.Data.DataRow callaza_a_drTemp, ref int callaza_a_iRiadok, bool callaza_a_bVystupDoSuboru)
+        private string CALLAZA_m_VratTextRiadokPreFM(System.Data.DataRow callaza_a_drTemp, ref int callaza_a_iRiadok, bool callaza_a_bVystupDoSuboru)
         {
             // Builds two print lines, first the item text and then its price, as plain text rows
             // in the receipt.
@@ -1835,12 +1833,13 @@ namespace CALLAZA.FiskalnyModul.Easypos
             // list in step with the table rows.
             callaza_a_iRiadok = callaza_a_iRiadok + 1;
 
-            return tmpCast;
+            // Encoded as the item lines are (CALLAZA_m_VratRiadokPreFM).
+            return this.PrekodujRetazec(tmpCast, CALLAZA_Mng_FM.KodovanieBlocku, callaza_a_bVystupDoSuboru);
         }
         #endregion
 
-        #region private string CALLAZA_m_VratSercisSarzePreFM(string callaza_a_sText)
-        private string CALLAZA_m_VratSercisSarzePreFM(string callaza_a_sText)
+        #region private string CALLAZA_m_VratSercisSarzePreFM(string callaza_a_sText, bool callaza_a_bVystupDoSuboru)
+        private string CALLAZA_m_VratSercisSarzePreFM(string callaza_a_sText, bool callaza_a_bVystupDoSuboru)
         {
             string callaza_a_sSplitChar = "\r\n";
             string callaza_a_opText = callaza_a_sText;
@@ -1911,16 +1910,16 @@ namespace CALLAZA.FiskalnyModul.Easypos
             {
                 ret = "";
             }
-            return ret;
+            return this.PrekodujRetazec(ret, CALLAZA_Mng_FM.KodovanieBlocku, callaza_a_bVystupDoSuboru);
         }
         #endregion
 
-        #region private string CALLAZA_m_VratFreeTextPreFM(string callaza_a_sFreeText)
+        #region private string CALLAZA_m_VratFreeTextPreFM(string callaza_a_sFreeText, bool callaza_a_bVystupDoSuboru)
         /// <summary>
         /// Returns an empty string when TlacFreeText is off or the text is empty, so callers can
         /// always append the result.
         /// </summary>
-        private string CALLAZA_m_VratFreeTextPreFM(string callaza_a_sFreeText)
+        private string CALLAZA_m_VratFreeTextPreFM(string callaza_a_sFreeText, bool callaza_a_bVystupDoSuboru)
         {
             string ret = "";
             // Free text is cut into 38-character print lines. The last piece is padded to the full
@@ -1945,9 +1944,8 @@ namespace CALLAZA.FiskalnyModul.Easypos
 
                     ret = ret + ((char)27) + ";T;" + tmpArr + '\r';
                 }
-            // Encoded for direct sending even when the receipt only goes to a file. Callers must
-            // not encode the result a second time.
-            ret = this.PrekodujRetazec(ret, CALLAZA_Mng_FM.KodovanieBlocku, false);
+            // Encoded as the item lines are (CALLAZA_m_VratRiadokPreFM).
+            ret = this.PrekodujRetazec(ret, CALLAZA_Mng_FM.KodovanieBlocku, callaza_a_bVystupDoSuboru);
             }
             return ret;
         }
