@@ -86,7 +86,7 @@ namespace CALLAZA.FiskalnyModul.Tests
             Assert.Contains("|volny text", tlac);
             Assert.Contains("|za riadkom", tlac);
             Assert.True(tlac.IndexOf("SPOLU 5.00") < tlac.IndexOf("|Dakujeme"));
-            Assert.Equal(pred + 5.00m, Register(GetValue.Sden_z0));
+            Assert.Equal(pred + 5.00m, decimal.Parse((string)hodnoty[GetValue.Sden_z0]));
             Assert.Contains("L;1.50;Rozok;2;B", File.ReadAllText(log));
             Assert.Single(Directory.GetFiles(zaloha, "TB_*.zal"));
 

@@ -829,8 +829,12 @@ namespace CALLAZA.FiskalnyModul.Easypos
                         callaza_loc_sReto = CALLAZA_m_OdstranESCPridajLF(callaza_loc_ret); 
                         ExportujEscSekvenciuDoSuboru(callaza_loc_sReto, CALLAZA_Mng_FM.CestaKSuboru, callaza_a_sParameter);
                     }
+                    // On other models the registers are read last, as TlacParagonFM_TS does.
                     if (CALLAZA_Mng_FM.ZapisFM)
+                    {
                         EasyPosWrites(callaza_loc_ret);
+                        NacitajHodnotyZapisaneNaFM(ref callaza_a_htHodnotyFM);
+                    }
 
                 }
             }
@@ -962,7 +966,11 @@ namespace CALLAZA.FiskalnyModul.Easypos
                     callaza_loc_sReturn = CALLAZA_m_OdstranESCPridajLF(callaza_loc_sRet); 
                     ExportujEscSekvenciuDoSuboru(callaza_loc_sReturn, CALLAZA_Mng_FM.CestaKSuboru, callaza_a_sParameter);
                 }
-                if (CALLAZA_Mng_FM.ZapisFM) EasyPosWrites(callaza_loc_sRet);
+                if (CALLAZA_Mng_FM.ZapisFM)
+                {
+                    EasyPosWrites(callaza_loc_sRet);
+                    NacitajHodnotyZapisaneNaFM(ref callaza_a_htHodnotyFM);
+                }
             }
         }
 
