@@ -12,6 +12,9 @@
  * answer is written at once (a temporary name, then a rename) as the same name with .out, or
  * OUT.DAT, and the command file is removed. The answer holds one "IV;<key>=<value>" line for
  * each IV line, in order, then "OK"; on the first command that fails, only "E1 : <code>".
+ * With the environment variable EPOS_ODPOVED_PO_CASTIACH set to N, it writes the answer as a
+ * printer's service may: the first line alone (an empty file for a one-line answer), and the
+ * whole answer N milliseconds later.
  */
 #include <dirent.h>
 #include <stdio.h>
@@ -73,6 +76,14 @@ static void odpovedz(const char *priecinok, const char *meno)
 
     if (!strcmp(meno, "IN.DAT")) snprintf(vystup, sizeof(vystup), "%s/OUT.DAT", priecinok);
     else snprintf(vystup, sizeof(vystup), "%s/%.*s.out", priecinok, (int)(strlen(meno) - 3), meno);
+    const char *poCastiach = getenv("EPOS_ODPOVED_PO_CASTIACH");
+    if (poCastiach && (f = fopen(vystup, "wb")))
+    {
+        char *prvy = strchr(odpoved, '\n');
+        fwrite(odpoved, 1, prvy && prvy[1] ? (size_t)(prvy + 1 - odpoved) : 0, f);
+        fclose(f);
+        usleep(atoi(poCastiach) * 1000);
+    }
     snprintf(docasny, sizeof(docasny), "%s.tmp", vystup);
     if (!(f = fopen(docasny, "wb"))) return;
     fputs(odpoved, f);

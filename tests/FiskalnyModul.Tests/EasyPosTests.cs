@@ -75,6 +75,8 @@ namespace CALLAZA.FiskalnyModul.Tests
             Assert.Equal("Vyskytla sa chyba - Nespravna postupnost prikazov", e.Message);
             e = Assert.Throws<Exception>(() => fm.EasyPosWrites("\x1b;NEZNAMY\r"));
             Assert.Equal("Vyskytla sa chyba - Nespravny tvar funkcie,syntakticka chyba", e.Message);
+            e = Assert.Throws<Exception>(() => fm.EasyPosWrites("\x1b;STDATETIME;ZLE;12;0;0;1;1;2025\r"));
+            Assert.Equal("Vyskytla sa chyba - Tlaciaren je neprepokryta", e.Message);
         }
 
         [Fact]
@@ -99,7 +101,7 @@ namespace CALLAZA.FiskalnyModul.Tests
             Assert.Contains("|Šarža 12 ", tlac);
             Assert.Contains("SPOLU 5.00 HOTOVOST 5.00", tlac);
             Assert.Equal(pred + 5.00m, Register("30"));
-            Assert.Single(Directory.GetFiles(zaloha, "NTS-TB_*.zal"));
+            Assert.Contains("Poznámka", File.ReadAllText(Assert.Single(Directory.GetFiles(zaloha, "NTS-TB_*.zal")), Encoding.GetEncoding(852)));
         }
 
         [Fact]
@@ -120,6 +122,30 @@ namespace CALLAZA.FiskalnyModul.Tests
                 Assert.Contains("|horká 70 % kakaa", sluzba.Paska());
                 Assert.Contains("|Šarža 12 ", sluzba.Paska());
                 Assert.Contains("|Poznámka", sluzba.Paska());
+            }
+        }
+
+        [Fact]
+        public void OdpovedSluzbyPoCastiach()
+        {
+            Environment.SetEnvironmentVariable("EPOS_ODPOVED_PO_CASTIACH", "500");
+            Sluzba sluzba;
+            try { sluzba = new Sluzba(); }
+            finally { Environment.SetEnvironmentVariable("EPOS_ODPOVED_PO_CASTIACH", null); }
+            using (sluzba)
+            {
+                Assert.Equal("E1 : 2", Assert.Throws<Exception>(() => fm.TlacPoslednyParagonFM_TS(sluzba.Priecinok, "PB", 200)).Message);
+                Hashtable sadzby = Pokladna.Kluce("10", "11");
+                fm.NacitajHodnotyZapisaneNaFM_TS(ref sadzby, sluzba.Priecinok, "IV", 200);
+                Assert.Equal("10", sadzby["11"]);
+                Hashtable hodnoty = Pokladna.Kluce("30", "40");
+                fm.TlacParagonFM_TS(Paragon(new object[] { "3.00", "1", "1", "Maslo", "20", "" }), "A", sluzba.Priecinok, "TB", 200, 20,
+                    new ArrayList { "L" }, new[] { "3.00", "0", "" }, "", ref hodnoty, new Hashtable(), false);
+                Assert.Equal("3.00", hodnoty["30"]);
+                Hashtable pred = Pokladna.Kluce("30", "40"), po = Pokladna.Kluce("30", "40");
+                fm.TlacUzavierkaFM_TS("DZ", ref pred, ref po, "", sluzba.Priecinok, 200, 20);
+                Assert.Equal("1", pred["40"]);
+                Assert.Equal("0.00", po["30"]);
             }
         }
 
@@ -280,6 +306,16 @@ namespace CALLAZA.FiskalnyModul.Tests
             Assert.Equal("2.35", fm.CALLAZA_m_AdjustNumericString("2.345", 2));
             Assert.Equal("-2.35", fm.CALLAZA_m_AdjustNumericString("-2.345", 2));
             Assert.Equal("0.00", fm.CALLAZA_m_AdjustNumericString("", 2));
+            System.Globalization.CultureInfo kultura = System.Threading.Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("sk-SK");
+                Assert.Equal("2.50", fm.CALLAZA_m_AdjustNumericString("2,5", 2));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = kultura;
+            }
         }
 
         [Fact]

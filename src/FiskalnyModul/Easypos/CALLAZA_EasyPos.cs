@@ -291,11 +291,8 @@ namespace CALLAZA.FiskalnyModul.Easypos
 
                 rVal = iRetVal;
 
-                // Only return codes from 1 to 511 raise an error. Code 0 and codes above 511 let
-                // the loop go on to the next byte. The method returns the code from the last byte
-                // written, so a code above 511 reaches the caller only if it came from the final
-                // byte.
-                if (rVal != 0 && rVal <= 511)
+                // Any return code other than 0 raises an error and stops the rest of the bytes.
+                if (rVal != 0)
                 {
                     int Value = rVal;
                     sTemp = "Vyskytla sa chyba";
@@ -305,10 +302,17 @@ namespace CALLAZA.FiskalnyModul.Easypos
                     // bit. For example, 96 = 64 + 32 gives "Vyskytli sa chyby - Nie je papier -
                     // Tlaciaren nie je ON LINE". The plural heading is used as soon as a second
                     // bit is found.
+                    if (Value - 512 >= 0)
+                    {
+                        Value = Value - 512;
+                        sChyba = " - Tlaciaren je neprepokryta";
+                    }
+
                     if (Value - 256 >= 0)
                     {
                         Value = Value - 256;
-                        sChyba = " - Tlaciaren je dlhodobo OFF LINE alebo BUSY";
+                        if (sChyba != "") sTemp = sTemp2;
+                        sChyba = sChyba + " - Tlaciaren je dlhodobo OFF LINE alebo BUSY";
                     }
 
                     if (Value - 128 >= 0)
@@ -1037,6 +1041,8 @@ namespace CALLAZA.FiskalnyModul.Easypos
             if (CALLAZA_Mng_FM.ExportujEsc)
             {
                 tmpFinishToFile = this.CALLAZA_m_OdstranESCPridajLF(sRetVrtlCas);
+                // The lines were encoded for direct sending; the file writer encodes them itself.
+                if (CALLAZA_Mng_FM.KodovanieBlocku == "852") tmpFinishToFile = System.Text.Encoding.GetEncoding(852).GetString(System.Text.Encoding.GetEncoding(28591).GetBytes(tmpFinishToFile));
                 this.ExportujEscSekvenciuDoSuboru(tmpFinishToFile, CALLAZA_Mng_FM.CestaKSuboru, CALLAZA_Mng_FM.KodovanieBlocku, callaza_a_sParameter);
             }
                 
@@ -1094,6 +1100,8 @@ namespace CALLAZA.FiskalnyModul.Easypos
             if (CALLAZA_Mng_FM.ExportujEsc)
             {
                 tmpFinishToFile = this.CALLAZA_m_OdstranESCPridajLF(sRetVrtlCas);
+                // The lines were encoded for direct sending; the file writer encodes them itself.
+                if (CALLAZA_Mng_FM.KodovanieBlocku == "852") tmpFinishToFile = System.Text.Encoding.GetEncoding(852).GetString(System.Text.Encoding.GetEncoding(28591).GetBytes(tmpFinishToFile));
                 // Voided receipts always use "SB" in the backup name, whatever the caller passes
                 // elsewhere.
                 this.ExportujEscSekvenciuDoSuboru(tmpFinishToFile, CALLAZA_Mng_FM.CestaKSuboru, CALLAZA_Mng_FM.KodovanieBlocku, "SB");
@@ -1293,8 +1301,8 @@ namespace CALLAZA.FiskalnyModul.Easypos
                 tmpEscToSubor = tmpEscToSubor + "IV;" + key + "\r\n";
             }
                 string output = this.ExportujEscSekvenciuDoSuboruGroup_TS(tmpEscToSubor, callaza_a_sCesta, callaza_a_sParameter);
-                // The caller's table is replaced by whatever EasyPosReads_TS collected. That can
-                // be fewer keys than requested if the answer was incomplete.
+                // The caller's table is replaced by the values of the answer's first complete
+                // read.
                 Hodnoty = this.EasyPosReads_TS(output, callaza_a_iCasovaSlucka);
             }
             catch (Exception exc)
@@ -1446,8 +1454,8 @@ namespace CALLAZA.FiskalnyModul.Easypos
             {
                 string value = "";
                 // The method waits up to 11 rounds. A round sleeps callaza_a_iTimerLoop
-                // milliseconds only when the file is missing. If the file never appears, the
-                // method returns without error.
+                // milliseconds when the file is missing or has no OK yet. An answer without OK
+                // after the last round is an error.
                 for (int i = 0; i <= 10; ++i)
                 {
                     try
@@ -1473,9 +1481,9 @@ namespace CALLAZA.FiskalnyModul.Easypos
                                         throw new System.Exception(value);
                                     }
                                 }
-                                // The file has been read to the end, so no further polling is
-                                // needed.
-                                break;
+                                // Once OK has been read, no further polling is needed.
+                                if (value == "OK") break;
+                                System.Threading.Thread.Sleep(callaza_a_iTimerLoop);
                             }
                             catch
                             {
@@ -1504,6 +1512,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                         }
                     }
                 }
+                if (value != "OK") throw new System.Exception("Komunikácia s FM - skúste zvýšiť Počet pokusov opakovania alebo Povolený čas odozvy v nastaveniach pokladne");
             }
             catch (Exception exc)
             {
@@ -1523,7 +1532,8 @@ namespace CALLAZA.FiskalnyModul.Easypos
             {
                 string value = "";
                 // Polls up to 21 times. On a read error it goes straight to the next attempt. When
-                // the file is missing it sleeps callaza_a_iCasovaSlucka milliseconds first.
+                // the file is missing or has no OK yet it sleeps callaza_a_iCasovaSlucka
+                // milliseconds first.
                 for (int i = 0; i <= 20; i++)
                 {
                     try
@@ -1533,6 +1543,8 @@ namespace CALLAZA.FiskalnyModul.Easypos
                             try
                             {
                                 sr = new System.IO.StreamReader(callaza_a_sCesta);
+                                // Each attempt reads the answer afresh.
+                                hashRetHodnoty.Clear();
                                 string line;
                                 while ((line = sr.ReadLine()) != null)
                                 {
@@ -1554,20 +1566,20 @@ namespace CALLAZA.FiskalnyModul.Easypos
                                             tmpValue = d.ToString();
                                         }
                                         // If a key repeats in the answer, Add throws and the
-                                        // attempt is retried. A later attempt starts from the same
-                                        // partly filled table.
+                                        // attempt is retried.
                                         hashRetHodnoty.Add(key, tmpValue);
                                     }
+                                    else if (line.IndexOf("OK") > -1) value = "OK";
                                     else if (line.IndexOf("E") > -1)
                                     {
                                         value = line;
                                         throw new System.Exception(value);
                                     }
                                 } 
-                                // The first complete read ends the call, with however many values
-                                // were found. No check is made against the number of keys
-                                // requested.
-                                return hashRetHodnoty;
+                                // The first read up to the answer's OK ends the call. No check is
+                                // made against the number of keys requested.
+                                if (value == "OK") return hashRetHodnoty;
+                                System.Threading.Thread.Sleep(callaza_a_iCasovaSlucka);
                             }
                             catch (Exception)
                             {
@@ -1596,9 +1608,8 @@ namespace CALLAZA.FiskalnyModul.Easypos
                         }
                     }
                 }
-                // Reached only if the file was never read in full. The table may then be empty or
-                // partial.
-                return hashRetHodnoty;
+                // Reached only if the file was never read up to its OK.
+                throw new System.Exception("Komunikácia s FM - skúste zvýšiť Počet pokusov opakovania alebo Povolený čas odozvy v nastaveniach pokladne");
             }
             catch (Exception exc)
             {
@@ -1655,6 +1666,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                             else if (tmpPomText == "PATICKA") Patnicka = Patnicka + tmpPomLine + "\r\n";
                         }
                     }
+                    srApiset.Close();
                 }
                 // All three keys are always present. A missing file gives three empty strings, not
                 // an error.
@@ -2046,6 +2058,8 @@ namespace CALLAZA.FiskalnyModul.Easypos
                                 try
                                 {
                                     sr = new System.IO.StreamReader(sFileOutput);
+                                    // Each attempt reads the answer afresh.
+                                    newHodnoty.Clear();
                                     string line;
                                     while ((line = sr.ReadLine()) != null)
                                     {
@@ -2084,12 +2098,14 @@ namespace CALLAZA.FiskalnyModul.Easypos
                                             break;
                                         }
                                     }
+                                    // An answer not yet written up to its OK or error line is
+                                    // read again after one interval.
+                                    if (stojskalowhile) System.Threading.Thread.Sleep(callaza_a_iCasovaSlucka);
                                 }
                                 catch (Exception) // kazdu chybu podchytit 
                                 {
                                     // Any read or parse problem waits one interval and starts the
-                                    // next attempt. newHodnoty is not cleared, so a key already
-                                    // stored makes the next Add throw again.
+                                    // next attempt.
                                     sr = null;
                                     System.Threading.Thread.Sleep(callaza_a_iCasovaSlucka);
                                 }
@@ -2217,6 +2233,8 @@ namespace CALLAZA.FiskalnyModul.Easypos
                                 try
                                 {
                                     sr = new System.IO.StreamReader(sFileOutput);
+                                    newHodnoty.Clear();
+                                    newHodnotyPo.Clear();
                                     string line;
                                     while ((line = sr.ReadLine()) != null)
                                     {
@@ -2253,6 +2271,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                                             break;
                                         }
                                     }
+                                    if (stojskalowhile) System.Threading.Thread.Sleep(callaza_a_iCasovaSlucka);
                                 }
                                 catch (Exception) // kazdu chybu podchytit 
                                 {
@@ -2331,16 +2350,15 @@ namespace CALLAZA.FiskalnyModul.Easypos
                 if (value < 0) zaRound5 = -zaRound5;
                 if (Math.Abs(zaRound5 - (value * zaRound1)) == 0.5M)
                 {
-                    if (zaRound5 > 0) zaRound5 = (decimal)Math.Round(value * zaRound1 + 0.5M);
+                    if (value > 0) zaRound5 = (decimal)Math.Round(value * zaRound1 + 0.5M);
                     else zaRound5 = (decimal)Math.Round(value * zaRound1 - 0.5M);
                 }
-                vystup = (zaRound5 / zaRound1).ToString();
+                vystup = (zaRound5 / zaRound1).ToString(System.Globalization.CultureInfo.InvariantCulture);
 
                 if (callaza_a_iLevel != 0)
                 {
-                    // The padding looks only for "." as the decimal point. For example, "2" → "2."
-                    // → "2.00". With a culture whose separator is a comma, "." is not found and
-                    // the result becomes "2,5." followed by zeros.
+                    // The result is written with "." as the decimal point, whatever the culture,
+                    // and padded with zeros. For example, "2" → "2." → "2.00".
                     if (vystup.IndexOf(".") == -1) vystup = vystup + ".";
                     int len = vystup.Length;
                     int pos = vystup.IndexOf(".") + 1;
