@@ -115,6 +115,25 @@ namespace CALLAZA.FiskalnyModul.Tests
         }
 
         [Fact]
+        public void OdpovedSluzbyPoCastiach()
+        {
+            using (Sluzba sluzba = new Sluzba(500))
+            {
+                Assert.Contains("E1 : 2", Assert.Throws<Exception>(() => fm.TlacPoslednyParagonFM_TS("PB", sluzba.Priecinok, 100, 20)).Message);
+                Hashtable hodnoty = Pokladna.Kluce("10", "11");
+                fm.NacitajHodnotyZapisaneNaFM_TS(ref hodnoty, sluzba.Priecinok, "IV", 100, 20);
+                Assert.Equal("10", hodnoty["11"]);
+                hodnoty = Pokladna.Kluce(GetValue.Sden_z0, GetValue.Sden_docs);
+                fm.TlacParagonFM_TS(dvePolozky, "A", sluzba.Priecinok, "TB", 100, 20, new ArrayList(), platby, "", ref hodnoty, new Hashtable(), false, false, "", "");
+                Assert.Equal("5.00", hodnoty[GetValue.Sden_z0]);
+                Hashtable pred = Pokladna.Kluce(GetValue.Sden_z0, GetValue.Sden_docs), po = Pokladna.Kluce(GetValue.Sden_z0, GetValue.Sden_docs);
+                fm.TlacUzavierkaFM_TS("DZ", "DZ", ref pred, ref po, "", sluzba.Priecinok, 100, 20);
+                Assert.Equal("1", pred[GetValue.Sden_docs]);
+                Assert.Equal("0.00", po[GetValue.Sden_z0]);
+            }
+        }
+
+        [Fact]
         public void StornoParagonuNaObochCestach()
         {
             DataTable storno = Paragon(new object[] { "LL", "2.00", "Chlieb", "1", "-1", "20", "", "", "" });

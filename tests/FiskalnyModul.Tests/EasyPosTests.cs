@@ -128,11 +128,7 @@ namespace CALLAZA.FiskalnyModul.Tests
         [Fact]
         public void OdpovedSluzbyPoCastiach()
         {
-            Environment.SetEnvironmentVariable("EPOS_ODPOVED_PO_CASTIACH", "500");
-            Sluzba sluzba;
-            try { sluzba = new Sluzba(); }
-            finally { Environment.SetEnvironmentVariable("EPOS_ODPOVED_PO_CASTIACH", null); }
-            using (sluzba)
+            using (Sluzba sluzba = new Sluzba(500))
             {
                 Assert.Equal("E1 : 2", Assert.Throws<Exception>(() => fm.TlacPoslednyParagonFM_TS(sluzba.Priecinok, "PB", 200)).Message);
                 Hashtable sadzby = Pokladna.Kluce("10", "11");

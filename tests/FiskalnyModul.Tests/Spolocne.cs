@@ -71,16 +71,19 @@ namespace CALLAZA.FiskalnyModul.Tests
         }
     }
 
-    /// <summary>Bezi stand-in sluzby tlaciarne nad novym priecinkom vymeny, kym sa nezavrie.</summary>
+    /// <summary>Bezi stand-in sluzby tlaciarne nad novym priecinkom vymeny, kym sa nezavrie;
+    /// s poCastiach &gt; 0 pise odpovede po castiach (EPOS_ODPOVED_PO_CASTIACH).</summary>
     public sealed class Sluzba : IDisposable
     {
         public readonly string Priecinok = Pokladna.NovyPriecinok();
         private readonly Process proces;
 
-        public Sluzba()
+        public Sluzba(int poCastiach = 0)
         {
-            proces = Process.Start(new ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EposSluzba"), Priecinok)
-            { WorkingDirectory = Priecinok, UseShellExecute = false });
+            ProcessStartInfo info = new ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EposSluzba"), Priecinok)
+            { WorkingDirectory = Priecinok, UseShellExecute = false };
+            if (poCastiach > 0) info.EnvironmentVariables["EPOS_ODPOVED_PO_CASTIACH"] = poCastiach.ToString();
+            proces = Process.Start(info);
         }
 
         public string Paska() { return Pokladna.Paska(Priecinok); }

@@ -1875,8 +1875,8 @@ namespace CALLAZA.FiskalnyModul.Easypos
                 string valueToReturn = "";
                 string line;
                 int poc = 0;
-                // Each attempt either reads the existing out file or sleeps one time slice. A
-                // missing file after all attempts ends silently with no error.
+                // Each attempt either reads the existing out file or sleeps one time slice. An
+                // answer without OK after all attempts is an error.
                 while (poc < callaza_a_iPocetPokusov)
                 {
                     try
@@ -1898,7 +1898,8 @@ namespace CALLAZA.FiskalnyModul.Easypos
                                         throw new Exception(valueToReturn);
                                     }
                                 }
-                                break;
+                                if (valueToReturn == "OK") break;
+                                Thread.Sleep(callaza_a_iCasovaSlucka);
                             }
                             catch
                             {
@@ -1908,6 +1909,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                                 {
                                     throw new Exception(valueToReturn);
                                 }
+                                if (callaza_loc_sr != null) callaza_loc_sr.Close();
                                 callaza_loc_sr = null;
                             }
                         }
@@ -1927,6 +1929,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                     }
                     poc++;
                 }
+                if (valueToReturn != "OK") throw new Exception("Komunikácia s FM - skúste zvýšiť Počet pokusov opakovania alebo Povolený čas odozvy v Nastaveniach pokladne");
             }
             catch (Exception callaza_loc_e)
             {
@@ -1963,6 +1966,8 @@ namespace CALLAZA.FiskalnyModul.Easypos
                             try
                             {
                                 callaza_loc_sr = new StreamReader(callaza_a_sCesta);
+                                // Each attempt reads the answer afresh.
+                                callaza_loc_htRet.Clear();
                                 while ((line = callaza_loc_sr.ReadLine()) != null)
                                 {
                                     if (line.IndexOf("=") > -1) {
@@ -1996,14 +2001,16 @@ namespace CALLAZA.FiskalnyModul.Easypos
                                         callaza_loc_htRet.Add(callaza_loc_sKey, callaza_loc_sValue);
                                         
                                     }
+                                    else if (line.IndexOf("OK") > -1) valueToReturn = "OK";
                                     else if (line.IndexOf("E") > -1) {
                                         valueToReturn = line;
                                         throw new Exception(valueToReturn);
                                     }
                                 }
-                                // The first complete pass over the out file returns the values,
-                                // even if fewer keys came back than were requested.
-                                return callaza_loc_htRet;
+                                // The first pass up to the answer's OK returns the values, even
+                                // if fewer keys came back than were requested.
+                                if (valueToReturn == "OK") return callaza_loc_htRet;
+                                Thread.Sleep(callaza_a_iCasovaSlucka);
                             }
                             catch(Exception)
                             {
@@ -2011,6 +2018,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                                 {
                                     throw new Exception(valueToReturn);
                                 }
+                                if (callaza_loc_sr != null) callaza_loc_sr.Close();
                                 callaza_loc_sr = null;
                             }
                             finally
@@ -2030,9 +2038,8 @@ namespace CALLAZA.FiskalnyModul.Easypos
                     }
                     poc++;
                 }
-                // After all attempts this returns whatever was collected, which may be an empty
-                // table. No exception is raised for a missing reply.
-                return callaza_loc_htRet;
+                // No answer read up to its OK after all attempts is an error.
+                throw new Exception("Komunikácia s FM - skúste zvýšiť Počet pokusov opakovania alebo Povolený čas odozvy v Nastaveniach pokladne");
             }
             catch (Exception callaza_loc_e)
             {
@@ -2202,9 +2209,13 @@ namespace CALLAZA.FiskalnyModul.Easypos
                                             break;
                                         }
                                     }
+                                    // An answer not yet written up to its OK or error line is
+                                    // read again after one time slice.
+                                    if (bContinue) Thread.Sleep(callaza_a_iCasovaSlucka);
                                 }
                                 catch (Exception)
                                 {
+                                    if (callaza_loc_sr != null) callaza_loc_sr.Close();
                                     callaza_loc_sr = null;
                                     Thread.Sleep(callaza_a_iCasovaSlucka);
                                 }
@@ -2368,9 +2379,13 @@ namespace CALLAZA.FiskalnyModul.Easypos
                                             break;
                                         }
                                     }
+                                    // An answer not yet written up to its OK or error line is
+                                    // read again after one time slice.
+                                    if (bContinue) Thread.Sleep(callaza_a_iCasovaSlucka);
                                 }
                                 catch (Exception)
                                 {
+                                    if (callaza_loc_sr != null) callaza_loc_sr.Close();
                                     callaza_loc_sr = null;
                                     Thread.Sleep(callaza_a_iCasovaSlucka);
                                 }
