@@ -91,9 +91,12 @@ namespace CALLAZA.FiskalnyModul.Tests
             Assert.Single(Directory.GetFiles(zaloha, "TB_*.zal"));
 
             CALLAZA_Mng_FM.IsEP2016 = true;
-            fm.TlacParagonFM(dvePolozky, "A", "TB", new ArrayList(), platby, "", ref hodnoty, new Hashtable(), false, false, "", "");
+            DataTable sTextom = dvePolozky.Copy();
+            sTextom.Rows.Add("", "0", "Zaloha", "3", "2,5", "0", "", "", "");
+            Pokladna.VKulture("sk-SK", () => fm.TlacParagonFM(sTextom, "A", "TB", new ArrayList(), platby, "", ref hodnoty, new Hashtable(), false, false, "", ""));
             Assert.Equal(pred + 10.00m, decimal.Parse((string)hodnoty[GetValue.Sden_z0]));
             Assert.Contains("Tovar/Sluzba", Pokladna.Paska().Substring(paska));
+            Assert.Contains("|       2.500", Pokladna.Paska().Substring(paska));
         }
 
         [Fact]

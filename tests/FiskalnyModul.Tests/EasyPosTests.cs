@@ -302,16 +302,7 @@ namespace CALLAZA.FiskalnyModul.Tests
             Assert.Equal("2.35", fm.CALLAZA_m_AdjustNumericString("2.345", 2));
             Assert.Equal("-2.35", fm.CALLAZA_m_AdjustNumericString("-2.345", 2));
             Assert.Equal("0.00", fm.CALLAZA_m_AdjustNumericString("", 2));
-            System.Globalization.CultureInfo kultura = System.Threading.Thread.CurrentThread.CurrentCulture;
-            try
-            {
-                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("sk-SK");
-                Assert.Equal("2.50", fm.CALLAZA_m_AdjustNumericString("2,5", 2));
-            }
-            finally
-            {
-                System.Threading.Thread.CurrentThread.CurrentCulture = kultura;
-            }
+            Pokladna.VKulture("sk-SK", () => Assert.Equal("2.50", fm.CALLAZA_m_AdjustNumericString("2,5", 2)));
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Data;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Threading;
@@ -61,6 +62,15 @@ namespace CALLAZA.FiskalnyModul.Tests
             foreach (string stlpec in stlpce) dt.Columns.Add(stlpec);
             foreach (object[] r in riadky) dt.Rows.Add(r);
             return dt;
+        }
+
+        /// <summary>Akcia v inej kulture vlakna, napr. "sk-SK" s desatinnou ciarkou.</summary>
+        public static void VKulture(string kultura, Action akcia)
+        {
+            CultureInfo povodna = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo(kultura);
+            try { akcia(); }
+            finally { Thread.CurrentThread.CurrentCulture = povodna; }
         }
 
         /// <summary>Paska tlaciarne (priamej alebo sluzby v danom priecinku), v kodovani 852.</summary>

@@ -2794,15 +2794,14 @@ namespace CALLAZA.FiskalnyModul.Easypos
                 // redone by adding or subtracting 0.5, so halves always move away from zero.
                 if (Math.Abs(callaza_a_dDecVysl - callaza_a_dTemp * callaza_a_dSscale) == 0.5M)
                 {
-                    if (callaza_a_dDecVysl > 0) callaza_a_dDecVysl = Math.Round(callaza_a_dTemp * callaza_a_dSscale + 0.5M);
+                    if (callaza_a_dTemp > 0) callaza_a_dDecVysl = Math.Round(callaza_a_dTemp * callaza_a_dSscale + 0.5M);
                     else callaza_a_dDecVysl = Math.Round(callaza_a_dTemp * callaza_a_dSscale - 0.5M);
                 }
-                callaza_loc_sRet = (callaza_a_dDecVysl / callaza_a_dSscale).ToString();
+                callaza_loc_sRet = (callaza_a_dDecVysl / callaza_a_dSscale).ToString(CultureInfo.InvariantCulture);
                 if (callaza_a_iLevel != 0)
                 {
                     // Pads with zeros up to the requested decimals, for example 2.5 at 3 becomes
-                    // "2.500". Only '.' is looked for, so with a ',' culture a "." is appended
-                    // after the digits.
+                    // "2.500", with '.' in any culture.
                     if (callaza_loc_sRet.IndexOf(".") == -1) callaza_loc_sRet += ".";
                     int callaza_loc_iSit = callaza_loc_sRet.Length;
                     int callaza_a_Akt = callaza_loc_sRet.IndexOf(".") + 1;
