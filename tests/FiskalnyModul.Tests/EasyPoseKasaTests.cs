@@ -58,6 +58,10 @@ namespace CALLAZA.FiskalnyModul.Tests
                 Assert.Equal("0", ht["14"]);
                 Assert.True(File.Exists(Path.Combine(sluzba.Priecinok, "OUT.DAT")));
             }
+            string bezSluzby = Pokladna.NovyPriecinok();
+            File.WriteAllText(Path.Combine(bezSluzby, "OUT.DAT"), "IV;10=2000\r\nOK\r\n");
+            Hashtable stare = Pokladna.Kluce("10");
+            Assert.Throws<Exception>(() => fm.NacitajHodnotyZapisaneNaFM_TS(ref stare, bezSluzby, "IV", 100, 3));
         }
 
         [Fact]
@@ -107,6 +111,12 @@ namespace CALLAZA.FiskalnyModul.Tests
             Assert.Equal(pred + 5.00m, decimal.Parse((string)hodnoty[GetValue.Sden_sum]));
             Assert.Contains("L;2.00;Vrecko;1;A", File.ReadAllText(log));
             Assert.Single(Directory.GetFiles(zaloha, "TB_*.zal"));
+            CALLAZA_Mng_FM.BezRezaca = CALLAZA_Mng_FM.SuplikPredDokladom = true;
+            DataTable sTextom = dvePolozky.Copy();
+            sTextom.Rows.Add("", "0", "Zaloha", "", "3", "2,5", "0", "", "", "", "", "");
+            Pokladna.VKulture("sk-SK", () => fm.TlacParagonFM(sTextom, "A", "TB", new ArrayList(), platby, "", ref hodnoty, new Hashtable(), false, false, "", ""));
+            Assert.Equal(decimal.Parse((string)hodnoty[GetValue.Sden_docs]), Register(GetValue.Sden_docs));
+            Assert.Contains("|       2.500", Pokladna.Paska().Substring(paska));
 
             using (Sluzba sluzba = new Sluzba())
             {
@@ -121,12 +131,33 @@ namespace CALLAZA.FiskalnyModul.Tests
         }
 
         [Fact]
+        public void OdpovedSluzbyPoCastiach()
+        {
+            using (Sluzba sluzba = new Sluzba(1500))
+            {
+                Assert.EndsWith("(E1 : 2)", Assert.Throws<Exception>(() => fm.TlacPoslednyParagonFM_TS("PB", sluzba.Priecinok, 100, 20)).Message);
+                Hashtable hodnoty = Pokladna.Kluce("10", "11");
+                fm.NacitajHodnotyZapisaneNaFM_TS(ref hodnoty, sluzba.Priecinok, "IV", 100, 20);
+                Assert.Equal("10", hodnoty["11"]);
+                hodnoty = Pokladna.Kluce(GetValue.Sden_sum, GetValue.Sden_docs);
+                fm.TlacParagonFM_TS(dvePolozky, "A", sluzba.Priecinok, "TB", 100, 20, new ArrayList(), platby, "", ref hodnoty, new Hashtable(), false, false, "", "");
+                Assert.Equal("5.00", hodnoty[GetValue.Sden_sum]);
+                Hashtable pred = Pokladna.Kluce(GetValue.Sden_sum, GetValue.Sden_docs), po = Pokladna.Kluce(GetValue.Sden_sum, GetValue.Sden_docs);
+                fm.TlacUzavierkaFM_TS("DZ", "DZ", ref pred, ref po, "", sluzba.Priecinok, 100, 20);
+                Assert.Equal("1", pred[GetValue.Sden_docs]);
+                Assert.Equal("0.00", po[GetValue.Sden_sum]);
+            }
+        }
+
+        [Fact]
         public void StornoParagonuNaObochCestach()
         {
             DataTable storno = Paragon(new object[] { "LL", "2.00", "Chlieb", "", "1", "-1", "20", "R-7", "", "", "", "" });
             decimal pred = Register(GetValue.Sden_sum);
-            Hashtable hodnoty = Pokladna.Kluce(GetValue.Sden_sum);
+            Hashtable hodnoty = Pokladna.Kluce(GetValue.Sden_sum, GetValue.Sden_docs);
+            CALLAZA_Mng_FM.BezRezaca = CALLAZA_Mng_FM.SuplikPredDokladom = true;
             fm.StornoParagonuFM(storno, "A", "SB", new ArrayList(), new[] { "-2.00", "0", "", "", "", "" }, "", ref hodnoty, new Hashtable(), true, false, "");
+            Assert.Equal(decimal.Parse((string)hodnoty[GetValue.Sden_docs]), Register(GetValue.Sden_docs));
             Assert.Equal(pred - 2.00m, Register(GetValue.Sden_sum));
             Assert.Contains("L 2.00 Chlieb -1 D REFID=R-7 = -2.00", Pokladna.Paska());
 

@@ -1209,12 +1209,13 @@ namespace CALLAZA.FiskalnyModul.Easypos
                     callaza_loc_sRetAll = callaza_loc_sRetAll + "\u001b" + ";K;" + callaza_a_sCashCard[0] + ";" + callaza_a_sCashCard[1] + ";" + callaza_a_sCashCard[2] + ";" + callaza_a_sCashCard[3] + ";" + callaza_a_sCashCard[4] + ";" + callaza_a_sCashCard[5] + "\r";
                 }
 
-                // This assignment is replaced below; the device part is fixed only after the
-                // register reads and the end-of-receipt commands.
+                // This assignment marks where the IV reads begin; the device part is fixed only
+                // after the end-of-receipt commands.
                 callaza_loc_sRetDoc = callaza_loc_sRetAll;
-                // The IV reads follow K in the same write, so the module answers them right after
-                // closing the receipt, while the results are read separately below.
-                callaza_loc_sRetAll += CALLAZA_m_NaplnKlucePreCitanieFM(callaza_a_htHodnotyFM);
+                // The IV reads follow K in the exported copy only; on the device the registers
+                // are read by separate round trips below.
+                string callaza_loc_sCitanie = CALLAZA_m_NaplnKlucePreCitanieFM(callaza_a_htHodnotyFM);
+                callaza_loc_sRetAll += callaza_loc_sCitanie;
 
                 if (callaza_a_sAfterCommand == "")
                 {
@@ -1229,7 +1230,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                         callaza_loc_sRetAll += callaza_loc_sRetAfter;
                     }
                 }
-                callaza_loc_sRetDoc = callaza_loc_sRetAll;
+                callaza_loc_sRetDoc = callaza_loc_sRetAll.Remove(callaza_loc_sRetDoc.Length, callaza_loc_sCitanie.Length);
 
                 string callaza_loc_sRetPost;
                 callaza_loc_sRetPost = "";
@@ -1256,8 +1257,8 @@ namespace CALLAZA.FiskalnyModul.Easypos
 
                 if (CALLAZA_Mng_FM.ZapisFM)
                 {
-                    // The document and its IV commands are written before the registers are read,
-                    // and the after-command only once they have been read.
+                    // The document is written before the registers are read, and the
+                    // after-command only once they have been read.
                     EasyPosWrites(callaza_loc_sRetDoc);
                     NacitajHodnotyZapisaneNaFM(ref callaza_a_htHodnotyFM);
 
@@ -1381,7 +1382,8 @@ namespace CALLAZA.FiskalnyModul.Easypos
             }
 
             callaza_loc_sRetDoc = callaza_loc_sRetAll;
-            callaza_loc_sRetAll += CALLAZA_m_NaplnKlucePreCitanieFM(callaza_a_htHodnotyFM);
+            string callaza_loc_sCitanie = CALLAZA_m_NaplnKlucePreCitanieFM(callaza_a_htHodnotyFM);
+            callaza_loc_sRetAll += callaza_loc_sCitanie;
 
             if (callaza_a_sAfterCommand == "")
             {
@@ -1394,7 +1396,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                     callaza_loc_sRetAll += callaza_loc_sRetAfter;
                 }
             }
-            callaza_loc_sRetDoc = callaza_loc_sRetAll;
+            callaza_loc_sRetDoc = callaza_loc_sRetAll.Remove(callaza_loc_sRetDoc.Length, callaza_loc_sCitanie.Length);
 
             string callaza_loc_sRetPost;
             callaza_loc_sRetPost = "";
@@ -2365,6 +2367,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                 }
 
                 string sFileOutput;
+                CALLAZA_m_VymazOutSubory(callaza_a_sCesta, callaza_a_iCasovaSlucka);
                 sFileOutput = ExportujEscSekvenciuDoSuboruGroup_TS(callaza_loc_sRetdoSub, callaza_a_sCesta, callaza_a_sParameter);
                 Hodnoty = EasyPosReads_TS(sFileOutput, callaza_a_iCasovaSlucka, callaza_a_iPocetPokusov);
             }
@@ -2633,7 +2636,8 @@ namespace CALLAZA.FiskalnyModul.Easypos
                 callaza_loc_sRetVal = "";
 
                 // Polls up to PocetPokusov times for the OUT file. Only a line containing "OK" or
-                // one containing "E" decides the result; other lines are ignored.
+                // one containing "E" decides the result; other lines are ignored. No OK after the
+                // last attempt is an error.
                 for (int j = 0; j < callaza_a_iPocetPokusov; j++)
                 {
                     try
@@ -2663,9 +2667,10 @@ namespace CALLAZA.FiskalnyModul.Easypos
                                     }
                                 }
 
-                                // One complete read of an existing file ends the polling, even
-                                // when it held neither OK nor an error line.
-                                break;
+                                // A read up to OK ends the polling; a file still without OK is
+                                // read again after one time slice.
+                                if (callaza_loc_sRetVal == "OK") break;
+                                Thread.Sleep(callaza_a_iCasovaSlucka);
                             }
                             catch
                             {
@@ -2675,6 +2680,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                                     throw new Exception(callaza_loc_sRetVal);
                                 }
 
+                                if (oStreamReader != null) oStreamReader.Close();
                                 oStreamReader = null;
                             }
                         }
@@ -2703,6 +2709,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                         oStreamReader = null;
                     }
                 }
+                if (callaza_loc_sRetVal != "OK") throw new Exception("Komunikácia s FM - skúste zvýšiť Počet pokusov opakovania alebo Povolený čas odozvy v Nastaveniach pokladne");
             }
             catch (Exception e)
             {
@@ -2746,7 +2753,8 @@ namespace CALLAZA.FiskalnyModul.Easypos
                             {
 
                                 oStreamReader = new StreamReader(callaza_a_sCesta);
-
+                                // Each attempt reads the answer afresh.
+                                callaza_loc_htOut.Clear();
 
                                 while ((sContent = oStreamReader.ReadLine()) != null)
                                 {
@@ -2790,10 +2798,10 @@ namespace CALLAZA.FiskalnyModul.Easypos
                                         }
 
                                         // Add throws on a repeated key. This ends the pass through
-                                        // the catch below, and the next pass adds to the same
-                                        // table again.
+                                        // the catch below.
                                         callaza_loc_htOut.Add(callaza_loc_sKeyToAdd, sVal);
                                     }
+                                    else if (sContent.IndexOf("OK") > -1) callaza_loc_sRetVal = "OK";
                                     else if (sContent.IndexOf("E") > -1)
                                     {
                                         callaza_loc_sRetVal = sContent;
@@ -2801,13 +2809,13 @@ namespace CALLAZA.FiskalnyModul.Easypos
                                     }
                                 }
 
-                                // When every one of keys 11 to 15 reads exactly "0", the code
+                                // When every one of keys 10 to 14 reads exactly "0", the code
                                 // below overwrites them with fixed numbers. A missing key gives
                                 // null, which is not "0", so that alone skips the replacement.
                                 bool blnZmenitPlati;
                                 blnZmenitPlati = true;
                                 string[] arrPlatdielka;
-                                arrPlatdielka = new string[] { "11", "12", "13", "14", "15" };
+                                arrPlatdielka = new string[] { "10", "11", "12", "13", "14" };
 
                                 for (int i = 0; i < arrPlatdielka.Length; i++)
                                 {
@@ -2843,10 +2851,11 @@ namespace CALLAZA.FiskalnyModul.Easypos
                                     }
                                 }
 
-                                // Returns right after the first file that was fully read. A read
-                                // exception skips the return and goes to the next attempt with the
-                                // already collected entries kept.
-                                return callaza_loc_htOut;
+                                // Returns right after the first file that was read up to its OK; a
+                                // file still without OK is read again after one time slice. A read
+                                // exception skips the return and goes to the next attempt.
+                                if (callaza_loc_sRetVal == "OK") return callaza_loc_htOut;
+                                Thread.Sleep(callaza_a_iCasovaSlucka);
                             }
                             catch (Exception)
                             {
@@ -2856,6 +2865,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                                     throw new Exception(callaza_loc_sRetVal);
                                 }
 
+                                if (oStreamReader != null) oStreamReader.Close();
                                 oStreamReader = null;
                             }
                         }
@@ -2875,9 +2885,8 @@ namespace CALLAZA.FiskalnyModul.Easypos
                     }
                 }
 
-                // When the file never appears within the attempts, an empty table is returned
-                // rather than an exception.
-                return callaza_loc_htOut;
+                // No answer read up to its OK within the attempts is an error.
+                throw new Exception("Komunikácia s FM - skúste zvýšiť Počet pokusov opakovania alebo Povolený čas odozvy v Nastaveniach pokladne");
             }
             catch (Exception e)
             {
@@ -2916,6 +2925,8 @@ namespace CALLAZA.FiskalnyModul.Easypos
                     {
                     }
                 }
+                // In IN.DAT mode the answer is the shared OUT.DAT.
+                if (CALLAZA_Mng_FM.IsInOutDat) File.Delete(callaza_a_sPathToDirectory + "\\OUT.DAT");
             }
             catch
             {
@@ -3035,6 +3046,8 @@ namespace CALLAZA.FiskalnyModul.Easypos
 
                         if (System.IO.File.Exists(sOut) == true)
                         {
+                            // Each attempt reads the answer afresh.
+                            callaza_loc_htOut.Clear();
                             CALLAZA_m_Delay(sOut, callaza_a_iCasovaSlucka);
                             try
                             {
@@ -3079,9 +3092,13 @@ namespace CALLAZA.FiskalnyModul.Easypos
                                         break;
                                     }
                                 }
+                                // An answer not yet written up to its OK or error line is read
+                                // again after one time slice.
+                                if (cnt) System.Threading.Thread.Sleep(callaza_a_iCasovaSlucka);
                             }
                             catch (Exception)
                             {
+                                if (callaza_loc_strr_strr != null) callaza_loc_strr_strr.Close();
                                 callaza_loc_strr_strr = null;
                                 System.Threading.Thread.Sleep(callaza_a_iCasovaSlucka);
                             }
@@ -3307,10 +3324,11 @@ namespace CALLAZA.FiskalnyModul.Easypos
                                         break;
                                     }
                                 }
-
+                                if (cnt) System.Threading.Thread.Sleep(callaza_a_iCasovaSlucka);
                             }
                             catch (Exception) 
                             {
+                                if (oStreamReader != null) oStreamReader.Close();
                                 oStreamReader = null;
                                 System.Threading.Thread.Sleep(callaza_a_iCasovaSlucka);
                             }
@@ -3799,8 +3817,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
 
         /// <summary>
         /// Rounds to iLevel decimals with halves away from zero and pads zeros to iLevel places;
-        /// e.g. 2.345 at 2 gives "2.35", 1 at 3 gives "1.000". The dot test assumes ToString uses
-        /// '.', which depends on the current culture.
+        /// e.g. 2.345 at 2 gives "2.35", 1 at 3 gives "1.000", with '.' in any culture.
         /// </summary>
         private string CALLAZA_m_AdjustNumericString(string callaza_a_sValue, int callaza_a_iLevel)
         {
@@ -3816,13 +3833,13 @@ namespace CALLAZA.FiskalnyModul.Easypos
 
                 if (Math.Abs(callaza_loc_dTmp - (callaza_loc_dValue * callaza_loc_dDivider)) == 0.5M)
                 {
-                    if (callaza_loc_dTmp > 0) // round up
+                    if (callaza_loc_dValue > 0) // round up
                         callaza_loc_dTmp = Math.Round(callaza_loc_dValue * callaza_loc_dDivider + 0.5M);
                     else // round down
                         callaza_loc_dTmp = Math.Round(callaza_loc_dValue * callaza_loc_dDivider - 0.5M);
                 }
 
-                callaza_loc_sReturnValue = (callaza_loc_dTmp / callaza_loc_dDivider).ToString();
+                callaza_loc_sReturnValue = (callaza_loc_dTmp / callaza_loc_dDivider).ToString(CultureInfo.InvariantCulture);
 
                 if (callaza_a_iLevel != 0)
                 {
