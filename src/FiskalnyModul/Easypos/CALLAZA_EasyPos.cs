@@ -559,7 +559,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                 // in hundredths, so "2000" becomes 20. The parse and the ToString use the current
                 // culture, and the comparisons in VratModZDPH and CALLAZA_m_VratKodDPHzFM assume
                 // this same form.
-                if ("10" == key || "11" == key || "12" == key || "13" == key)
+                if (GetValue.kDPH1 == key || GetValue.kDPH2 == key || GetValue.kDPH3 == key || GetValue.kDPH4 == key)
                 {
                     d = decimal.Parse(callaza_a_sRetzFM);
                     d = d / 100;
@@ -721,20 +721,20 @@ namespace CALLAZA.FiskalnyModul.Easypos
                 if (dDph == 0) return "A";
 
                 Hashtable newHodnoty = new Hashtable();
-                newHodnoty.Add("10", "");
-                newHodnoty.Add("11", "");
-                newHodnoty.Add("12", "");
-                newHodnoty.Add("13", "");
+                newHodnoty.Add(GetValue.kDPH1, "");
+                newHodnoty.Add(GetValue.kDPH2, "");
+                newHodnoty.Add(GetValue.kDPH3, "");
+                newHodnoty.Add(GetValue.kDPH4, "");
 
                 NacitajHodnotyZapisaneNaFM(ref newHodnoty);
 
                 // The rates are checked in key order 10, 11, 12, 13 and the first match wins. If
                 // two slots hold the same rate, the lower key decides. The letters B, C, F, G must
                 // match those used by CALLAZA_m_VratKodDPHzFM when JCD is off.
-                if (newHodnoty["10"].ToString() != "" && decimal.Parse(newHodnoty["10"].ToString()) == dDph) return "B";
-                if (newHodnoty["11"].ToString() != "" && decimal.Parse(newHodnoty["11"].ToString()) == dDph) return "C";
-                if (newHodnoty["12"].ToString() != "" && decimal.Parse(newHodnoty["12"].ToString()) == dDph) return "F";
-                if (newHodnoty["13"].ToString() != "" && decimal.Parse(newHodnoty["13"].ToString()) == dDph) return "G";
+                if (newHodnoty[GetValue.kDPH1].ToString() != "" && decimal.Parse(newHodnoty[GetValue.kDPH1].ToString()) == dDph) return "B";
+                if (newHodnoty[GetValue.kDPH2].ToString() != "" && decimal.Parse(newHodnoty[GetValue.kDPH2].ToString()) == dDph) return "C";
+                if (newHodnoty[GetValue.kDPH3].ToString() != "" && decimal.Parse(newHodnoty[GetValue.kDPH3].ToString()) == dDph) return "F";
+                if (newHodnoty[GetValue.kDPH4].ToString() != "" && decimal.Parse(newHodnoty[GetValue.kDPH4].ToString()) == dDph) return "G";
 
                 Exception exc = new Exception("Danej sadzbe nezodpoveda ziadny mod");
                 throw exc;
@@ -1559,7 +1559,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                                         string tmpValue = arrTmp[1].Trim();
 
                                         // Pri vypocte DPH daj pozor na cislo
-                                        if ("10" == key || "11" == key || "12" == key || "13" == key)
+                                        if (GetValue.kDPH1 == key || GetValue.kDPH2 == key || GetValue.kDPH3 == key || GetValue.kDPH4 == key)
                                         {
                                             decimal d = decimal.Parse(tmpValue);
                                             d = d / 100;
@@ -1783,10 +1783,10 @@ namespace CALLAZA.FiskalnyModul.Easypos
                 // The rate slots map to letter pairs: 10 → B/D, 11 → C/E, 12 → F/H, 13 → G/I. The
                 // second letter of each pair is used when callaza_a_bJCD is set. Zero is always A,
                 // and a rate that matches no slot throws with the rate in the message.
-                if (callaza_a_htKodyDPHzFM["10"].ToString() != "" && decimal.Parse(callaza_a_htKodyDPHzFM["10"].ToString()) == dDph) return (callaza_a_bJCD)?"D":"B";
-                if (callaza_a_htKodyDPHzFM["11"].ToString() != "" && decimal.Parse(callaza_a_htKodyDPHzFM["11"].ToString()) == dDph) return (callaza_a_bJCD)?"E":"C";
-                if (callaza_a_htKodyDPHzFM["12"].ToString() != "" && decimal.Parse(callaza_a_htKodyDPHzFM["12"].ToString()) == dDph) return (callaza_a_bJCD)?"H":"F";
-                if (callaza_a_htKodyDPHzFM["13"].ToString() != "" && decimal.Parse(callaza_a_htKodyDPHzFM["13"].ToString()) == dDph) return (callaza_a_bJCD)?"I":"G";
+                if (callaza_a_htKodyDPHzFM[GetValue.kDPH1].ToString() != "" && decimal.Parse(callaza_a_htKodyDPHzFM[GetValue.kDPH1].ToString()) == dDph) return (callaza_a_bJCD)?"D":"B";
+                if (callaza_a_htKodyDPHzFM[GetValue.kDPH2].ToString() != "" && decimal.Parse(callaza_a_htKodyDPHzFM[GetValue.kDPH2].ToString()) == dDph) return (callaza_a_bJCD)?"E":"C";
+                if (callaza_a_htKodyDPHzFM[GetValue.kDPH3].ToString() != "" && decimal.Parse(callaza_a_htKodyDPHzFM[GetValue.kDPH3].ToString()) == dDph) return (callaza_a_bJCD)?"H":"F";
+                if (callaza_a_htKodyDPHzFM[GetValue.kDPH4].ToString() != "" && decimal.Parse(callaza_a_htKodyDPHzFM[GetValue.kDPH4].ToString()) == dDph) return (callaza_a_bJCD)?"I":"G";
                 throw new Exception("Sadzbe DPH" + callaza_a_sSadzbaDPH + "% nezodpovedá žiadny kód vo FM!");
             }
             catch (Exception exc)
@@ -2083,7 +2083,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                                             string tmpValue = arrTmp[1].Trim();
 
                                             // Pri vypocte DPH daj pozor na cislo
-                                            if ("10" == key || "11" == key || "12" == key || "13" == key)
+                                            if (GetValue.kDPH1 == key || GetValue.kDPH2 == key || GetValue.kDPH3 == key || GetValue.kDPH4 == key)
                                             {
                                                 decimal d = decimal.Parse(tmpValue);
                                                 d = d / 100;
@@ -2252,7 +2252,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                                             string tmpValue = arrTmp[1].Trim();
 
                                             // Pri vypocte DPH daj pozor na cislo
-                                            if ("10" == key || "11" == key || "12" == key || "13" == key)
+                                            if (GetValue.kDPH1 == key || GetValue.kDPH2 == key || GetValue.kDPH3 == key || GetValue.kDPH4 == key)
                                             {
                                                 decimal d = decimal.Parse(tmpValue);
                                                 d = d / 100;

@@ -870,7 +870,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
 
                 //hashtable pre cas modulu
                 Hashtable clsPlatidla = new Hashtable();
-                clsPlatidla.Add("19", "");
+                clsPlatidla.Add(GetValue.CasModulu, "");
                 int iCount = clsPlatidla.Count;
 
                 string sAllCommands;
@@ -903,7 +903,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                 if (clsPlatidla.Count == iCount)
                 {
                     string sHodnota;
-                    sHodnota = clsPlatidla["19"].ToString();
+                    sHodnota = clsPlatidla[GetValue.CasModulu].ToString();
                     string[] arrCas;
                     arrCas = callaza_loc_sCAS.Split(';');
                     string sCas;
@@ -1879,7 +1879,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
 
                 //hashtable pre cas modulu
                 Hashtable clsPlatidla = new Hashtable();
-                clsPlatidla.Add("19", "");
+                clsPlatidla.Add(GetValue.CasModulu, "");
                 int iCount = clsPlatidla.Count;
 
                 string callaza_loc_sRetAll;
@@ -1895,7 +1895,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                 if (clsPlatidla.Count == iCount)
                 {
                     string sHodnota;
-                    sHodnota = clsPlatidla["19"].ToString();
+                    sHodnota = clsPlatidla[GetValue.CasModulu].ToString();
                     string[] arrCas;
                     arrCas = callaza_loc_sCAS.Split(';');
                     string sCas;
@@ -2815,7 +2815,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                                 bool blnZmenitPlati;
                                 blnZmenitPlati = true;
                                 string[] arrPlatdielka;
-                                arrPlatdielka = new string[] { "10", "11", "12", "13", "14" };
+                                arrPlatdielka = new string[] { GetValue.kDPH1, GetValue.kDPH2, GetValue.kDPH3, GetValue.kDPH4, GetValue.kDPH5 };
 
                                 for (int i = 0; i < arrPlatdielka.Length; i++)
                                 {
@@ -2832,19 +2832,19 @@ namespace CALLAZA.FiskalnyModul.Easypos
                                     {
                                         switch (arrPlatdielka[i])
                                         {
-                                            case "10":
+                                            case GetValue.kDPH1:
                                                 callaza_loc_htOut[arrPlatdielka[i]] = 19;
                                                 break;
-                                            case "11":
+                                            case GetValue.kDPH2:
                                                 callaza_loc_htOut[arrPlatdielka[i]] = 23;
                                                 break;
-                                            case "12":
+                                            case GetValue.kDPH3:
                                                 callaza_loc_htOut[arrPlatdielka[i]] = 5;
                                                 break;
-                                            case "13":
+                                            case GetValue.kDPH4:
                                                 callaza_loc_htOut[arrPlatdielka[i]] = 10;
                                                 break;
-                                            case "14":
+                                            case GetValue.kDPH5:
                                                 callaza_loc_htOut[arrPlatdielka[i]] = 19;
                                                 break;
                                         }
