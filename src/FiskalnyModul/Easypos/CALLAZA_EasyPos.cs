@@ -271,7 +271,6 @@ namespace CALLAZA.FiskalnyModul.Easypos
             string sChyba = "";
             string sTemp = "Vyskytla sa chyba";
             string sTemp2 = "Vyskytli sa chyby";
-            Byte byOut = new Byte();
 
             // Each char is cut to its low 8 bits. Text must therefore already hold only
             // single-byte values (see PrekodujRetazec) before it reaches this point. Otherwise
@@ -286,8 +285,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
             // command.
             foreach (Byte b in buff)
             {
-                byOut = b;
-                iRetVal = EasyposWrite(byOut);
+                iRetVal = EasyposWrite(b);
 
                 rVal = iRetVal;
 
@@ -655,7 +653,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                 }
                 finally
                 {
-                    if (sw != null) ((IDisposable)sw).Dispose();
+                    if (sw != null) sw.Dispose();
                 }
             }
             catch (Exception)
@@ -736,8 +734,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                 if (newHodnoty[GetValue.kDPH3].ToString() != "" && decimal.Parse(newHodnoty[GetValue.kDPH3].ToString()) == dDph) return "F";
                 if (newHodnoty[GetValue.kDPH4].ToString() != "" && decimal.Parse(newHodnoty[GetValue.kDPH4].ToString()) == dDph) return "G";
 
-                Exception exc = new Exception("Danej sadzbe nezodpoveda ziadny mod");
-                throw exc;
+                throw new Exception("Danej sadzbe nezodpoveda ziadny mod");
             }
             catch (Exception exc)
             {
@@ -984,7 +981,6 @@ namespace CALLAZA.FiskalnyModul.Easypos
         public void TlacParagonFM(System.Data.DataTable HodnotyPreTlac, string mod, string callaza_a_sParameter, ArrayList callaza_a_sKodFiskalu, string[] callaza_a_sCashCard, string callaza_a_sHeaderFooter, Hashtable callaza_a_htSercisSarze, bool callaza_a_bJCD)
         {
             string sRetVrtlCas = "";
-            string retvall = "";
             string tmpCast = "";
             string tmpFinishToFile = "";
             // transfromuj parameter mod na escape Sekvenciu
@@ -992,7 +988,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
             //Header
             sRetVrtlCas += callaza_a_sHeaderFooter;
         //escape sekvencia
-        { retvall = ((char)27) + ";" + escModSeq + '\r'; sRetVrtlCas = sRetVrtlCas + retvall; }
+            sRetVrtlCas += ((char)27) + ";" + escModSeq + '\r';
             //tlac
             int nell = 0;
 
@@ -1032,8 +1028,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
             // The receipt is closed with a single K command built from three payment fields, with
             // a fixed 0 in the third position. callaza_a_sCashCard must have at least three
             // elements.
-            string retval = sRetVrtlCas + "\x001B;K;" + callaza_a_sCashCard[0] + ";" + callaza_a_sCashCard[1] + ";0;" + callaza_a_sCashCard[2] + '\r';
-            sRetVrtlCas = retval;
+            sRetVrtlCas += "\x001B;K;" + callaza_a_sCashCard[0] + ";" + callaza_a_sCashCard[1] + ";0;" + callaza_a_sCashCard[2] + '\r';
 
             // The backup file is written before anything is sent to the module. A failed send
             // still leaves a .zal file. ExportujEscSekvenciuDoSuboru reports its own errors only
@@ -1056,14 +1051,13 @@ namespace CALLAZA.FiskalnyModul.Easypos
         public void StornoParagonuFM(System.Data.DataTable HodnotyPreTlac, string mod, ArrayList callaza_a_sKodFiskalu, string[] callaza_a_sCashCard, string callaza_a_sHeaderFooter, Hashtable callaza_a_htSercisSarze, bool callaza_a_bJCD)
         {
             string sRetVrtlCas = "";
-            string retvall = "";
             string tmpCast = "";
             string tmpFinishToFile = "";
             string escModSeq = VratEscSeqPreMod(mod);
             //Header
             sRetVrtlCas += callaza_a_sHeaderFooter;
             //escape sekvencia
-            { retvall = ((char)27) + ";" + escModSeq + '\r'; sRetVrtlCas = sRetVrtlCas + retvall; }
+            sRetVrtlCas += ((char)27) + ";" + escModSeq + '\r';
             //tlac
             int nell = 0;
             
@@ -1094,8 +1088,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                     if (callaza_a_htSercisSarze.ContainsKey(tmpCast)) sRetVrtlCas += this.CALLAZA_m_VratSercisSarzePreFM(callaza_a_htSercisSarze[tmpCast].ToString(), false);
                 }
             }
-            string retval = sRetVrtlCas + "\x001B;K;" + callaza_a_sCashCard[0] + ";" + callaza_a_sCashCard[1] + ";0;" + callaza_a_sCashCard[2] + '\r';
-            sRetVrtlCas = retval;
+            sRetVrtlCas += "\x001B;K;" + callaza_a_sCashCard[0] + ";" + callaza_a_sCashCard[1] + ";0;" + callaza_a_sCashCard[2] + '\r';
 
             if (CALLAZA_Mng_FM.ExportujEsc)
             {
@@ -1116,7 +1109,6 @@ namespace CALLAZA.FiskalnyModul.Easypos
         public void TlacParagonFM_TS(System.Data.DataTable HodnotyPreTlac, string mod, string callaza_a_sCesta, string callaza_a_sParameter, int callaza_a_iCasovaSlucka, int callaza_a_iPocetPokusov, ArrayList callaza_a_sKodFiskalu, string[] callaza_a_sCashCard, string callaza_a_sHeaderFooter, ref Hashtable callaza_a_htHodnotyFM, Hashtable callaza_a_htSercisSarze, bool callaza_a_bJCD)
         {
             string sRetVrtlCas = "";
-            string retvall = "";
             string tmpCast = "";
             string tmpFinishToFile = "";
             // transfromuj parameter mod na escape Sekvenciu
@@ -1130,7 +1122,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                 //Header
                 sRetVrtlCas += callaza_a_sHeaderFooter;
             //escape sekvencia
-            { retvall = ((char)27) + ";" + escModSeq + '\r'; sRetVrtlCas = sRetVrtlCas + retvall; }
+            sRetVrtlCas += ((char)27) + ";" + escModSeq + '\r';
                 //tlac
                 foreach (System.Data.DataRow dr in HodnotyPreTlac.Rows)
                 {
@@ -1160,8 +1152,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                         if (callaza_a_htSercisSarze.ContainsKey(tmpCast)) sRetVrtlCas += CALLAZA_m_VratSercisSarzePreFM(callaza_a_htSercisSarze[tmpCast].ToString(), true);
                     }
                 }
-                string retval = sRetVrtlCas + "\x001B;K;" + callaza_a_sCashCard[0] + ";" + callaza_a_sCashCard[1] + ";0;" + callaza_a_sCashCard[2] + '\r';
-                sRetVrtlCas = retval;
+                sRetVrtlCas += "\x001B;K;" + callaza_a_sCashCard[0] + ";" + callaza_a_sCashCard[1] + ";0;" + callaza_a_sCashCard[2] + '\r';
 
                 // The IV queries are added after the closing K command. The values returned
                 // describe the module after this receipt.
@@ -1184,7 +1175,6 @@ namespace CALLAZA.FiskalnyModul.Easypos
         public void StornoParagonuFM_TS(System.Data.DataTable HodnotyPreTlac, string mod, string callaza_a_sCesta, string callaza_a_sParameter, int callaza_a_iCasovaSlucka, int callaza_a_iPocetPokusov, ArrayList callaza_a_sKodFiskalu, string[] callaza_a_sCashCard, string callaza_a_sHeaderFooter, ref Hashtable callaza_a_htHodnotyFM, Hashtable callaza_a_htSercisSarze, bool callaza_a_bJCD)
         {
             string sRetVrtlCas = "";
-            string retvall = "";
             string tmpCast = "";
             string tmpFinishToFile = "";
             // transfromuj parameter mod na escape Sekvenciu
@@ -1198,7 +1188,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                 //Header
                 sRetVrtlCas += callaza_a_sHeaderFooter;
             //escape sekvencia
-            { retvall = ((char)27) + ";" + escModSeq + '\r'; sRetVrtlCas = sRetVrtlCas + retvall; }
+            sRetVrtlCas += ((char)27) + ";" + escModSeq + '\r';
                 //tlac
                 foreach (System.Data.DataRow dr in HodnotyPreTlac.Rows)
                 {
@@ -1225,8 +1215,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                         if (callaza_a_htSercisSarze.ContainsKey(tmpCast)) sRetVrtlCas += CALLAZA_m_VratSercisSarzePreFM(callaza_a_htSercisSarze[tmpCast].ToString(), true);
                     }
                 }
-                string retval = sRetVrtlCas + "\x001B;K;" + callaza_a_sCashCard[0] + ";" + callaza_a_sCashCard[1] + ";0;" + callaza_a_sCashCard[2] + '\r';
-                sRetVrtlCas = retval;
+                sRetVrtlCas += "\x001B;K;" + callaza_a_sCashCard[0] + ";" + callaza_a_sCashCard[1] + ";0;" + callaza_a_sCashCard[2] + '\r';
                 // As in TlacParagonFM_TS, the queries follow the closing command, so the values
                 // describe the module after the void.
                 sRetVrtlCas += CALLAZA_m_NaplnKlucePreCitanieFM(callaza_a_htHodnotyFM);
@@ -1340,7 +1329,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                 }
                 finally
                 {
-                    if (sw != null) ((IDisposable)sw).Dispose();
+                    if (sw != null) sw.Dispose();
                 }
                 // The backup copy is optional. Any failure while writing it is swallowed, so it
                 // never stops the command.
@@ -1363,7 +1352,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                         }
                         finally
                         {
-                            if (sw != null) ((IDisposable)sw).Dispose();
+                            if (sw != null) sw.Dispose();
                         }
                     }
                     catch {/*ignored*/}
@@ -1377,7 +1366,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                     {
                         if (System.IO.File.Exists(output))
                         {
-                            return (string)output;
+                            return output;
                         }
                     }
                     catch {/*finally*/}
@@ -1419,7 +1408,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                 }
                 finally
                 {
-                    if (sw != null) ((IDisposable)sw).Dispose();
+                    if (sw != null) sw.Dispose();
                 }
 
                 //teraz zisti ci bol spravne vytvoreny output;
@@ -1430,7 +1419,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                     {
                         if (System.IO.File.Exists(output))
                         {
-                            return (string)output;
+                            return output;
                         }
                     }
                     catch {/*finally*/}
@@ -2015,7 +2004,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                 }
                 finally
                 {
-                    if (sw != null) ((IDisposable)sw).Dispose();
+                    if (sw != null) sw.Dispose();
                 }
                 if (CALLAZA_Mng_FM.ExportujEsc)
                 {
@@ -2033,7 +2022,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                         }
                         finally
                         {
-                            if (sw != null) ((IDisposable)sw).Dispose();
+                            if (sw != null) sw.Dispose();
                         }
                     }
                     catch {/*ignored*/}
@@ -2191,7 +2180,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                 }
                 finally
                 {
-                    if (sw != null) ((IDisposable)sw).Dispose();
+                    if (sw != null) sw.Dispose();
                 }
                 // export sekvencie do suboru v pripade parana, vladzkove vybery a vyplaty !
                 if (CALLAZA_Mng_FM.ExportujEsc)
@@ -2210,7 +2199,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                         }
                         finally
                         {
-                            if (sw != null) ((IDisposable)sw).Dispose();
+                            if (sw != null) sw.Dispose();
                         }
                     }
                     catch {/*ignored*/}
@@ -2346,12 +2335,12 @@ namespace CALLAZA.FiskalnyModul.Easypos
                 // decimal Math.Round rounds ties to even. The check below detects an exact tie and
                 // pushes it away from zero. For example, 2.345 → 234.5 → 234, which is a tie, so
                 // Round(235.0) = 235 → "2.35". And −2.345 → −234 → Round(−235.0) → "−2.35".
-                zaRound5 = (decimal)Math.Round(Math.Abs(value * zaRound1));
+                zaRound5 = Math.Round(Math.Abs(value * zaRound1));
                 if (value < 0) zaRound5 = -zaRound5;
                 if (Math.Abs(zaRound5 - (value * zaRound1)) == 0.5M)
                 {
-                    if (value > 0) zaRound5 = (decimal)Math.Round(value * zaRound1 + 0.5M);
-                    else zaRound5 = (decimal)Math.Round(value * zaRound1 - 0.5M);
+                    if (value > 0) zaRound5 = Math.Round(value * zaRound1 + 0.5M);
+                    else zaRound5 = Math.Round(value * zaRound1 - 0.5M);
                 }
                 vystup = (zaRound5 / zaRound1).ToString(System.Globalization.CultureInfo.InvariantCulture);
 
