@@ -2742,16 +2742,16 @@ namespace CALLAZA.FiskalnyModul.Easypos
         /// <returns>Vrati kod DPH z FM pre akt. sadzbu DPH</returns>
         private string CALLAZA_m_VratKodDPHzFM(Hashtable callaza_a_htKodyDPHzFM, string callaza_a_sSadzbaDPH, bool callaza_a_bJCD) {
             try {
-                decimal callaza_a_sl = decimal.Parse(callaza_a_sSadzbaDPH);
+                decimal callaza_loc_dSadzbaDPH = decimal.Parse(callaza_a_sSadzbaDPH);
                 // A zero rate always maps to "A". Otherwise the rate must equal one of the four
                 // module rates. A void picks the matching void code for that rate.
-                if (callaza_a_sl == 0) return "A";
+                if (callaza_loc_dSadzbaDPH == 0) return "A";
                 // The rate table must hold all four VAT keys. A missing key throws
                 // NullReferenceException on ToString.
-                if(callaza_a_htKodyDPHzFM[GetValue.kDPH1].ToString() != "" && decimal.Parse(callaza_a_htKodyDPHzFM[GetValue.kDPH1].ToString()) == callaza_a_sl) return callaza_a_bJCD ? "D" : "B";
-                if(callaza_a_htKodyDPHzFM[GetValue.kDPH2].ToString() != "" && decimal.Parse(callaza_a_htKodyDPHzFM[GetValue.kDPH2].ToString()) == callaza_a_sl) return callaza_a_bJCD ? "E" : "C";
-                if(callaza_a_htKodyDPHzFM[GetValue.kDPH3].ToString() != "" && decimal.Parse(callaza_a_htKodyDPHzFM[GetValue.kDPH3].ToString()) == callaza_a_sl) return callaza_a_bJCD ? "H" : "F";
-                if(callaza_a_htKodyDPHzFM[GetValue.kDPH4].ToString() != "" && decimal.Parse(callaza_a_htKodyDPHzFM[GetValue.kDPH4].ToString()) == callaza_a_sl) return callaza_a_bJCD ? "I" : "G";
+                if(callaza_a_htKodyDPHzFM[GetValue.kDPH1].ToString() != "" && decimal.Parse(callaza_a_htKodyDPHzFM[GetValue.kDPH1].ToString()) == callaza_loc_dSadzbaDPH) return callaza_a_bJCD ? "D" : "B";
+                if(callaza_a_htKodyDPHzFM[GetValue.kDPH2].ToString() != "" && decimal.Parse(callaza_a_htKodyDPHzFM[GetValue.kDPH2].ToString()) == callaza_loc_dSadzbaDPH) return callaza_a_bJCD ? "E" : "C";
+                if(callaza_a_htKodyDPHzFM[GetValue.kDPH3].ToString() != "" && decimal.Parse(callaza_a_htKodyDPHzFM[GetValue.kDPH3].ToString()) == callaza_loc_dSadzbaDPH) return callaza_a_bJCD ? "H" : "F";
+                if(callaza_a_htKodyDPHzFM[GetValue.kDPH4].ToString() != "" && decimal.Parse(callaza_a_htKodyDPHzFM[GetValue.kDPH4].ToString()) == callaza_loc_dSadzbaDPH) return callaza_a_bJCD ? "I" : "G";
                 else throw new Exception("Sadzbe DPH" + callaza_a_sSadzbaDPH + "% nezodpovedá žiadny kód vo FM!");
             }
             catch (Exception callaza_loc_ex) {
@@ -2778,34 +2778,34 @@ namespace CALLAZA.FiskalnyModul.Easypos
         /// <returns>Vrati retazec zaokruhleny na iLevel desatinnych miest. neda vsak pady(00)!</returns>
         private string CALLAZA_m_AdjustNumericString(string callaza_a_sValue, int callaza_a_iLevel) {
             string callaza_loc_sRet = "";
-            decimal callaza_a_dTemp = 0.00M;
-            decimal callaza_a_dSscale = 0.00M;
-            decimal callaza_a_dDecVysl = 0.00M;
+            decimal callaza_loc_dValue = 0.00M;
+            decimal callaza_loc_dDivider = 0.00M;
+            decimal callaza_loc_dVysledok = 0.00M;
             try
             {
-                callaza_a_dTemp = decimal.Parse(callaza_a_sValue == "" ? "0" : callaza_a_sValue);
-                callaza_a_dSscale = (decimal)Math.Pow(10.00, callaza_a_iLevel);
+                callaza_loc_dValue = decimal.Parse(callaza_a_sValue == "" ? "0" : callaza_a_sValue);
+                callaza_loc_dDivider = (decimal)Math.Pow(10.00, callaza_a_iLevel);
                 // Rounds half away from zero at the given number of decimals, for example 2.3455
                 // at 3 gives 2.346 and -2.3455 gives -2.346. decimal.Parse follows the current
                 // culture.
-                callaza_a_dDecVysl = Math.Round(Math.Abs(callaza_a_dTemp * callaza_a_dSscale));
-                if (callaza_a_dTemp < 0) callaza_a_dDecVysl = -callaza_a_dDecVysl;
+                callaza_loc_dVysledok = Math.Round(Math.Abs(callaza_loc_dValue * callaza_loc_dDivider));
+                if (callaza_loc_dValue < 0) callaza_loc_dVysledok = -callaza_loc_dVysledok;
                 // Math.Round rounds to even by default. A remainder of exactly .5 is therefore
                 // redone by adding or subtracting 0.5, so halves always move away from zero.
-                if (Math.Abs(callaza_a_dDecVysl - callaza_a_dTemp * callaza_a_dSscale) == 0.5M)
+                if (Math.Abs(callaza_loc_dVysledok - callaza_loc_dValue * callaza_loc_dDivider) == 0.5M)
                 {
-                    if (callaza_a_dTemp > 0) callaza_a_dDecVysl = Math.Round(callaza_a_dTemp * callaza_a_dSscale + 0.5M);
-                    else callaza_a_dDecVysl = Math.Round(callaza_a_dTemp * callaza_a_dSscale - 0.5M);
+                    if (callaza_loc_dValue > 0) callaza_loc_dVysledok = Math.Round(callaza_loc_dValue * callaza_loc_dDivider + 0.5M);
+                    else callaza_loc_dVysledok = Math.Round(callaza_loc_dValue * callaza_loc_dDivider - 0.5M);
                 }
-                callaza_loc_sRet = (callaza_a_dDecVysl / callaza_a_dSscale).ToString(CultureInfo.InvariantCulture);
+                callaza_loc_sRet = (callaza_loc_dVysledok / callaza_loc_dDivider).ToString(CultureInfo.InvariantCulture);
                 if (callaza_a_iLevel != 0)
                 {
                     // Pads with zeros up to the requested decimals, for example 2.5 at 3 becomes
                     // "2.500", with '.' in any culture.
                     if (callaza_loc_sRet.IndexOf(".") == -1) callaza_loc_sRet += ".";
-                    int callaza_loc_iSit = callaza_loc_sRet.Length;
-                    int callaza_a_Akt = callaza_loc_sRet.IndexOf(".") + 1;
-                    if (callaza_loc_iSit - callaza_a_Akt < callaza_a_iLevel) callaza_loc_sRet = callaza_loc_sRet.PadRight(callaza_a_iLevel + callaza_a_Akt, '0');
+                    int callaza_loc_iLength = callaza_loc_sRet.Length;
+                    int callaza_loc_iPos = callaza_loc_sRet.IndexOf(".") + 1;
+                    if (callaza_loc_iLength - callaza_loc_iPos < callaza_a_iLevel) callaza_loc_sRet = callaza_loc_sRet.PadRight(callaza_a_iLevel + callaza_loc_iPos, '0');
                 }
             }
             catch (Exception callaza_loc_ex) {

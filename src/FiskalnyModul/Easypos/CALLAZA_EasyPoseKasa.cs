@@ -2967,10 +2967,10 @@ namespace CALLAZA.FiskalnyModul.Easypos
                 CALLAZA_m_VymazOutSubory(callaza_a_sCesta, callaza_a_iCasovaSlucka);
                 int callaza_i_cnt;
 
-                Encoding callaza_loc_enc_enc = null;
+                Encoding callaza_loc_enc = null;
 
                 string callaza_loc_zal_subor_bz;
-                callaza_loc_zal_subor_bz = CALLAZA_m_ConvertString(callaza_a_sRetdoSub, out callaza_loc_enc_enc);
+                callaza_loc_zal_subor_bz = CALLAZA_m_ConvertString(callaza_a_sRetdoSub, out callaza_loc_enc);
 
 
                 string sFilenameFirmware;
@@ -2986,7 +2986,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                     sPathCommand = callaza_a_sCesta + "\\" + sFilenameFirmware + ".IN";
                 }
 
-                using (StreamWriter SW = new StreamWriter(sPathCommand, false, callaza_loc_enc_enc))
+                using (StreamWriter SW = new StreamWriter(sPathCommand, false, callaza_loc_enc))
                 {
                     SW.Write(callaza_loc_zal_subor_bz);
                     SW.Flush();
@@ -3010,11 +3010,11 @@ namespace CALLAZA.FiskalnyModul.Easypos
                         }
 
                         sPath = sPath.Replace(callaza_a_sCesta, CALLAZA_Mng_FM.CestaKSuboru);
-                        using (StreamWriter callaza_loc_sw_sw = new StreamWriter(sPath, false, callaza_loc_enc_enc))
+                        using (StreamWriter callaza_loc_swFile = new StreamWriter(sPath, false, callaza_loc_enc))
                         {
-                            callaza_loc_sw_sw.Write(callaza_loc_zal_subor_bz);
-                            callaza_loc_sw_sw.Flush();
-                            callaza_loc_sw_sw.Close();
+                            callaza_loc_swFile.Write(callaza_loc_zal_subor_bz);
+                            callaza_loc_swFile.Flush();
+                            callaza_loc_swFile.Close();
                             m_Log(a_sLogFile, sPath);
                         }
                     }
@@ -3034,7 +3034,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                     Thread.Sleep(_iDelayDatWrite);
                     sOut = sPathCommand.Replace(".IN", ".out");
                 }
-                StreamReader callaza_loc_strr_strr = null;
+                StreamReader callaza_loc_sr = null;
 
                 bool cnt = true;
                 for (callaza_i_cnt = 1; callaza_i_cnt <= callaza_a_iPocetPokusov; callaza_i_cnt++)
@@ -3052,23 +3052,23 @@ namespace CALLAZA.FiskalnyModul.Easypos
                             try
                             {
                                 
-                                callaza_loc_strr_strr = new StreamReader(sOut);
+                                callaza_loc_sr = new StreamReader(sOut);
 
 
-                                string callaza_loc_s_s;
-                                while ((callaza_loc_s_s = callaza_loc_strr_strr.ReadLine()) != null)
+                                string callaza_loc_sLine;
+                                while ((callaza_loc_sLine = callaza_loc_sr.ReadLine()) != null)
                                 {
-                                    if (callaza_loc_s_s.IndexOf("OK") > -1)
+                                    if (callaza_loc_sLine.IndexOf("OK") > -1)
                                     {
                                         cnt = false;
                                         sRetVal = "OK";
                                         break;
                                     }
-                                    else if (callaza_loc_s_s.IndexOf("=") > -1)
+                                    else if (callaza_loc_sLine.IndexOf("=") > -1)
                                     {
                                         // Same line format as in the two-table variant. Keys must
                                         // arrive unique, or Add throws and the pass is retried.
-                                        var callaza_loc_arrKey = callaza_loc_s_s.Split(';')[1].Split('=');
+                                        var callaza_loc_arrKey = callaza_loc_sLine.Split(';')[1].Split('=');
                                         string callaza_loc_s_KeyToAdd;
                                         callaza_loc_s_KeyToAdd = callaza_loc_arrKey[0].Trim();
 
@@ -3085,10 +3085,10 @@ namespace CALLAZA.FiskalnyModul.Easypos
 
                                         callaza_loc_htOut.Add(callaza_loc_s_KeyToAdd, sVal);
                                     }
-                                    else if (callaza_loc_s_s.IndexOf("E") > -1)
+                                    else if (callaza_loc_sLine.IndexOf("E") > -1)
                                     {
                                         cnt = false;
-                                        sRetVal = callaza_loc_s_s;
+                                        sRetVal = callaza_loc_sLine;
                                         break;
                                     }
                                 }
@@ -3098,16 +3098,16 @@ namespace CALLAZA.FiskalnyModul.Easypos
                             }
                             catch (Exception)
                             {
-                                if (callaza_loc_strr_strr != null) callaza_loc_strr_strr.Close();
-                                callaza_loc_strr_strr = null;
+                                if (callaza_loc_sr != null) callaza_loc_sr.Close();
+                                callaza_loc_sr = null;
                                 System.Threading.Thread.Sleep(callaza_a_iCasovaSlucka);
                             }
                             finally
                             {
-                                if (callaza_loc_strr_strr != null)
-                                    callaza_loc_strr_strr.Close();
+                                if (callaza_loc_sr != null)
+                                    callaza_loc_sr.Close();
 
-                                callaza_loc_strr_strr = null;
+                                callaza_loc_sr = null;
                                 
                             }
                         }
@@ -3602,7 +3602,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
         private string CALLAZA_m_VratSercisSarzePreFM(string callaza_a_sText)
         {
             // polozky oddelene "\r\n", kazda v tvare typ|hodnota|mnozstvo; typ "SN" je seriove cislo, inak sarza
-            const string callaza_loc_sSeriove_cislo = "\r\n";
+            const string callaza_loc_sSepar = "\r\n";
             string callaza_loc_sPomText;
             callaza_loc_sPomText = callaza_a_sText;
             int callaza_loc_iZnak;
@@ -3628,7 +3628,7 @@ namespace CALLAZA.FiskalnyModul.Easypos
                 // output for that item is discarded.
                 for (; callaza_loc_sPomText != "";)
                 {
-                    callaza_loc_iZnak = callaza_loc_sPomText.IndexOf(callaza_loc_sSeriove_cislo);
+                    callaza_loc_iZnak = callaza_loc_sPomText.IndexOf(callaza_loc_sSepar);
                     if (callaza_loc_iZnak > -1)
                     {
                         alItems.Clear();
@@ -3665,10 +3665,10 @@ namespace CALLAZA.FiskalnyModul.Easypos
                             }
                         }
 
-                        if (callaza_loc_sPomText.Length > callaza_loc_iZnak + callaza_loc_sSeriove_cislo.Length)
+                        if (callaza_loc_sPomText.Length > callaza_loc_iZnak + callaza_loc_sSepar.Length)
                         {
 
-                            callaza_loc_sPomText = callaza_loc_sPomText.Substring(callaza_loc_iZnak + callaza_loc_sSeriove_cislo.Length);
+                            callaza_loc_sPomText = callaza_loc_sPomText.Substring(callaza_loc_iZnak + callaza_loc_sSepar.Length);
 
                         }
                         else
@@ -4083,50 +4083,50 @@ namespace CALLAZA.FiskalnyModul.Easypos
                 {
                     string callaza_loc_sChyba;
                     callaza_loc_sChyba = callaza_a_sInput.Substring(callaza_loc_iPos + 3);
-                    string callaza_loc_enc_enc;
-                    callaza_loc_enc_enc = "";
+                    string callaza_loc_sErrorMsg;
+                    callaza_loc_sErrorMsg = "";
 
                     switch (callaza_loc_sChyba)
                     {
                         case "1":
-                            callaza_loc_enc_enc = "Nesprávny tvar funkcie, syntaktická chyba";
+                            callaza_loc_sErrorMsg = "Nesprávny tvar funkcie, syntaktická chyba";
                             break;
                         case "2":
-                            callaza_loc_enc_enc = "Nesprávna postupnosť príkazov (napr. najprv musí byť urobená uzávierka)";
+                            callaza_loc_sErrorMsg = "Nesprávna postupnosť príkazov (napr. najprv musí byť urobená uzávierka)";
                             break;
                         case "4":
-                            callaza_loc_enc_enc = "Nedá sa zapisovať do kópie pásky";
+                            callaza_loc_sErrorMsg = "Nedá sa zapisovať do kópie pásky";
                             break;
                         case "8":
-                            callaza_loc_enc_enc = "Chyba pri čítaní z disku, nedostatok prístupových práv";
+                            callaza_loc_sErrorMsg = "Chyba pri čítaní z disku, nedostatok prístupových práv";
                             break;
                         case "16":
-                            callaza_loc_enc_enc = "Modul neinicializovaný: chyba komunikácie s modulom,neodpovedajúci formát štruktúry údajov, CRC chyba údajov";
+                            callaza_loc_sErrorMsg = "Modul neinicializovaný: chyba komunikácie s modulom,neodpovedajúci formát štruktúry údajov, CRC chyba údajov";
                             break;
                         case "32":
-                            callaza_loc_enc_enc = "Displej odpojený";
+                            callaza_loc_sErrorMsg = "Displej odpojený";
                             break;
                         case "64":
-                            callaza_loc_enc_enc = "Fiškálna pamäť odpojená";
+                            callaza_loc_sErrorMsg = "Fiškálna pamäť odpojená";
                             break;
                         case "128":
-                            callaza_loc_enc_enc = "Tlačiareň odpojená";
+                            callaza_loc_sErrorMsg = "Tlačiareň odpojená";
                             break;
                         case "256":
-                            callaza_loc_enc_enc = "Tlačiareň je dlhodobo OFF LINE alebo BUSY";
+                            callaza_loc_sErrorMsg = "Tlačiareň je dlhodobo OFF LINE alebo BUSY";
                             break;
                         case "512":
-                            callaza_loc_enc_enc = "Nesprávne zadané heslo";
+                            callaza_loc_sErrorMsg = "Nesprávne zadané heslo";
                             break;
                         case "1024":
-                            callaza_loc_enc_enc = "Chyba pri nahrávaní HTX, MF";
+                            callaza_loc_sErrorMsg = "Chyba pri nahrávaní HTX, MF";
                             break;
                         default:
-                            callaza_loc_enc_enc = "Neznáma chyba";
+                            callaza_loc_sErrorMsg = "Neznáma chyba";
                             break;
                     }
 
-                    callaza_loc_sRetVal = callaza_loc_enc_enc + " (" + callaza_a_sInput + ")";
+                    callaza_loc_sRetVal = callaza_loc_sErrorMsg + " (" + callaza_a_sInput + ")";
 
                 }
 
